@@ -89,7 +89,7 @@ public class HighScoresManagerScript : MonoBehaviour
 
     private void PrepareNewRecordHintFunctions()
     {
-        if (_gameManager.GameplayManager.CurrentGameMode == GameplayManagerScript.Current_Game_Mode.ARCADE || _gameManager.GameplayManager.CurrentGameMode == GameplayManagerScript.Current_Game_Mode.LIFE_COUNT)
+        if (_gameManager.GameplayManager.CurrentGameMode == GameplayManagerScript.Current_Game_Mode.SURVIVAL || _gameManager.GameplayManager.CurrentGameMode == GameplayManagerScript.Current_Game_Mode.LIFE_COUNT)
         {
             StartCoroutine("CheckIfHighScoreIsBeatenAsTime", _currentLoadedHighScoreList[0].TotalScore);
         }

@@ -189,11 +189,11 @@ public class WorkShopManagerScript : MonoBehaviour
 						WorkShopScriptList[cptWS].Weight = 100;
 					}
 
-					if(WorkShopScriptList[cptWS].StageList[cptStage].Type == WorkShopStage.StageType.ADD && WorkShopScriptList[cptWS].StageList[cptStage].Time > 0)
+					if(WorkShopScriptList[cptWS].StageList[cptStage].Type == WorkShopStage.StageType.INVOKE && WorkShopScriptList[cptWS].StageList[cptStage].Time > 0)
 					{
 						StartCoroutine(AddWSInInvokableListOnMinimumTime(cptWS,WorkShopScriptList[cptWS].StageList[cptStage].Time));
 					}
-					else if(WorkShopScriptList[cptWS].StageList[cptStage].Type == WorkShopStage.StageType.ADD && WorkShopScriptList[cptWS].StageList[cptStage].Time == 0)
+					else if(WorkShopScriptList[cptWS].StageList[cptStage].Type == WorkShopStage.StageType.INVOKE && WorkShopScriptList[cptWS].StageList[cptStage].Time == 0)
 					{
 						_invokableWSScriptList.Add(WorkShopScriptList[cptWS]);
 					}

@@ -1,0 +1,47 @@
+using System;
+using System.IO;
+using UnityEngine;
+using XInputDotNetPure;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+// Each test starts a new session of the engine stand-in on its own PlayerPrefs file.
+public abstract class GameTest : IDisposable
+{
+    protected readonly string PrefsPath = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".txt");
+
+    protected GameTest()
+    {
+        Host.EchoLog = false;
+        Restart();
+    }
+
+    // A new session on the same PlayerPrefs file, as when the game starts again.
+    protected void Restart()
+    {
+        Host.Reset(PrefsPath);
+        GamePad.Reset();
+        Host.ExecutionOrder.Clear();
+        Host.ExecutionOrder.Add(typeof(Xbox360ControllerManagerScript));
+        Host.ExecutionOrder.Add(typeof(GameManagerScript));
+    }
+
+    protected static T Add<T>(GameObject go, params object[] fields) where T : Component
+    {
+        T c = go.AddComponent<T>();
+        for (int i = 0; i + 1 < fields.Length; i += 2) Host.SetField(c, (string)fields[i], fields[i + 1]);
+        return c;
+    }
+
+    protected static T Make<T>(string name, params object[] fields) where T : Component
+    {
+        return Add<T>(new GameObject(name), fields);
+    }
+
+    public void Dispose()
+    {
+        Host.Reset(null);
+        if (File.Exists(PrefsPath)) File.Delete(PrefsPath);
+    }
+}
