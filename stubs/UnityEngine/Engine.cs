@@ -567,7 +567,7 @@ namespace UnityEngine
                 foreach (object item in (IList)value) list.Add(CloneValue(item, map));
                 return list;
             }
-            if (!type.IsSerializable && !(value is Material) && !(value is Events.UnityEventBase)) return value;
+            if ((type.Attributes & TypeAttributes.Serializable) == 0 && !(value is Material) && !(value is Events.UnityEventBase)) return value;
             object obj = Activator.CreateInstance(type, true);
             map[value] = obj;
             for (Type t = type; t != null && t != typeof(object); t = t.BaseType)

@@ -25,6 +25,7 @@ public abstract class GameTest : IDisposable
         Host.ExecutionOrder.Clear();
         Host.ExecutionOrder.Add(typeof(Xbox360ControllerManagerScript));
         Host.ExecutionOrder.Add(typeof(GameManagerScript));
+        Host.ExecutionOrder.Add(typeof(GameplayManagerScript));
     }
 
     protected static T Add<T>(GameObject go, params object[] fields) where T : Component
