@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using Steamworks;
 using UnityEngine;
 using XInputDotNetPure;
 using Xunit;
@@ -14,12 +15,16 @@ public abstract class GameTest : IDisposable
     protected GameTest()
     {
         Host.EchoLog = false;
+        SteamHost.User = null;
         Restart();
     }
 
-    // A new session on the same PlayerPrefs file, as when the game starts again.
+    // A new session on the same PlayerPrefs file (and the same signed-in Steam user), as when the game starts again.
     protected void Restart()
     {
+        string user = SteamHost.User;
+        SteamHost.Reset();
+        SteamHost.User = user;
         Host.Reset(PrefsPath);
         GamePad.Reset();
         Host.ExecutionOrder.Clear();
@@ -43,6 +48,7 @@ public abstract class GameTest : IDisposable
     public void Dispose()
     {
         Host.Reset(null);
-        if (File.Exists(PrefsPath)) File.Delete(PrefsPath);
+        foreach (string file in new string[] { PrefsPath, PrefsPath + ".leaderboards" })
+            if (File.Exists(file)) File.Delete(file);
     }
 }
