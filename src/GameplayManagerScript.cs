@@ -1311,22 +1311,22 @@ public class GameplayManagerScript : MonoBehaviour
             return;
         }
 
-        if (_currentGameType == Current_Game_Type.SOLO || NoRespawn || IsFusionShip)
+        if (_currentGameType == Current_Game_Type.SOLO || IsFusionShip)
         {
             EndRun();
             return;
         }
 
-        // Coop survival and collect: the partner can bring the fallen ship back with the life
-        // item; with both ships down the run is over.
+        // Coop: the partner can bring the fallen ship back with the life item, laid where it fell
+        // (not with the NoRespawn mod); with both ships down the run is over.
         PlayerShipControlScript Partner = Ship == _playerCoopOne ? _playerCoopTwo : _playerCoopOne;
         if (Partner == null || Partner.IsDead)
         {
             EndRun();
         }
-        else if (_linkedLifeItem != null && _gameManager.WorkShopManager != null)
+        else if (!NoRespawn && _linkedLifeItem != null)
         {
-            _linkedLifeItem.Activate(_gameManager.WorkShopManager.GetRandomLifePosition(), Ship == _playerCoopOne ? PlayerShipControlScript.Player_ID.PLAYER_COOP_ONE : PlayerShipControlScript.Player_ID.PLAYER_COOP_TWO);
+            _linkedLifeItem.Activate(Ship.GetPosition, Ship == _playerCoopOne ? PlayerShipControlScript.Player_ID.PLAYER_COOP_ONE : PlayerShipControlScript.Player_ID.PLAYER_COOP_TWO);
         }
     }
 

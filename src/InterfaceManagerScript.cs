@@ -1957,7 +1957,7 @@ public class InterfaceManagerScript : MonoBehaviour
     }
     public void DisableMenuInteraction()
     {
-        _MenuRootCanvas.interactable = true;
+        _MenuRootCanvas.interactable = false;
     }
     /// <summary>
     /// Holds _canChangeCurrentDisplayed false for 0.5 s.
@@ -2793,7 +2793,8 @@ public class InterfaceManagerScript : MonoBehaviour
             DisplayCoopCurrentDeathCount();
         }
 
-        EventSystem.current.SetSelectedGameObject(_runEndMenuFirstSelectedButton.gameObject);
+        // Remembered too, as ExecutePanelWait re-selects the remembered object once the panel is interactable.
+        SelectUIElement(_runEndMenuFirstSelectedButton.gameObject);
         // Back is routed to the pause menu's first button.
         _currentBackButton = _pauseMenuFirstSelectedButton; 
         if (_runEndFinalScoreText != null && _runEndMenuAnimator != null)

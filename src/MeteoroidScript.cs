@@ -59,6 +59,10 @@ public class MeteoroidScript : MonoBehaviour {
 		_meteroidTransform = GetComponent<Transform>();
 		_meteoroidVisualTransform = _meteoroidVisualES.GetComponent<Transform>();
 		
+		// Explode runs when the visual's effect reports a collision, added once so a reused
+		// meteoroid explodes once per impact. The target position is what Explode measures from.
+		_meteoroidVisualES.CollisionEnter += Explode;
+		
 		_gameManager = GameManagerScript.Instance;
 	}
 
@@ -71,10 +75,6 @@ public class MeteoroidScript : MonoBehaviour {
 	public IEnumerator ExecuteLaunchMeteoroid()
 	{
 		_hasExploded = false;
-		
-		// Explode runs when the visual's effect reports a collision. The target position is what
-		// Explode measures from.
-		_meteoroidVisualES.CollisionEnter += Explode;
 
 		// The target's height is kept in the middle 80% of the play band. With LimitDown at -5 and
 		// LimitUp at 5, the span is 10, so y falls between -4 and 4.

@@ -79,7 +79,8 @@ public class NexusEventsManagerScript : MonoBehaviour
 	//Called from InvokeMethod. Starts the coroutine to launch the next Nexus Event.
 	public void LaunchNextEvent()
 	{
-		StartCoroutine(PrepareNextEvent());
+		// Started by name so that StopAllEvent can stop it during the warning.
+		StartCoroutine("PrepareNextEvent");
 	}
 	
 	//Manage the Nexus Warning and launch of a random Nexus Event.
@@ -202,7 +203,8 @@ public class NexusEventsManagerScript : MonoBehaviour
 		
 		yield return new WaitForSeconds(7);
 		
-		StartCoroutine(StopVortexEvent());
+		// Started by name so that StopAllEvent can stop it during its hide delay.
+		StartCoroutine("StopVortexEvent");
 	}
 	
 	//Stops the vortex event.
@@ -356,10 +358,12 @@ public class NexusEventsManagerScript : MonoBehaviour
 		_nexusWarningAnimator.gameObject.SetActive(false);
 	
 		CancelInvoke("LaunchNextEvent");
+		StopCoroutine("PrepareNextEvent");
 		
 		if (_currentEvent == Nexus_Events.VORTEX)
 		{
 			StopCoroutine("LaunchVortexEvent");
+			StopCoroutine("StopVortexEvent");
 			
 			if (_gameManager.GameplayManager.CurrentGameType == GameplayManagerScript.Current_Game_Type.SOLO)
 			{

@@ -81,7 +81,12 @@ public class NotificationManagerScript : MonoBehaviour
 	
 	IEnumerator AddNotificationToQueue(Notification_Name TargetNotification)
 	{
-		_notificationQueue.Add(TargetNotification);
+		// The second collect tutorial goes to the head, so it follows the first one before any other
+		// queued notification.
+		if (TargetNotification == Notification_Name.COLLECT_TUTORIAL2)
+			_notificationQueue.Insert(0, TargetNotification);
+		else
+			_notificationQueue.Add(TargetNotification);
 		
 		// One waiting coroutine runs per queued entry. When the flag drops, the first waiter to
 		// resume starts ShowNotification, which sets the flag again before its first yield, so the

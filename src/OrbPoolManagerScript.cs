@@ -37,9 +37,9 @@ public class OrbPoolManagerScript : MonoBehaviour
         // demand.
         for (int i = 0; i < PoolSize; i++)
         {
-            orbItemTmp = Instantiate(orbItemTmp, Vector3.zero, Quaternion.identity) as GameObject;
-            _orbItemList.Add(orbItemTmp.GetComponent<OctahedronItemScript>());
-            orbItemTmp.SetActive(false);
+            GameObject newOrbItem = Instantiate(orbItemTmp, Vector3.zero, Quaternion.identity) as GameObject;
+            _orbItemList.Add(newOrbItem.GetComponent<OctahedronItemScript>());
+            newOrbItem.SetActive(false);
             _orbItemList[_orbItemList.Count - 1].transform.SetParent(transform);
             _orbItemList[_orbItemList.Count - 1].name = "OrbItem " + i;
             _orbItemList[_orbItemList.Count - 1].OrbTransform = _orbItemList[_orbItemList.Count - 1].transform;

@@ -493,6 +493,7 @@ public class ParametersManagerScript : MonoBehaviour
                 print("Error : No Resolution Found");
             }
         }
+        CurrentResolutionString = _currentResolution.width + "x" + _currentResolution.height;
         SetResolutionToMenu();
     }
     /// <summary>
@@ -566,15 +567,14 @@ public class ParametersManagerScript : MonoBehaviour
     #region Options
     public void ApplyDisplayMode(DisplayMode DM)
     {
-        if (CurrentDisplayMode == DisplayMode.FULLSCREEN)
+        if (DM == DisplayMode.FULLSCREEN)
         {
             Screen.fullScreen = true;
         }
-        if (CurrentDisplayMode == DisplayMode.WINDOWED)
+        if (DM == DisplayMode.WINDOWED)
         {
             Screen.fullScreen = false;
         }
-        ChangeCurrentDisplayMode();
     }
     #endregion
     #region MenuManager
@@ -1626,7 +1626,27 @@ public class ParametersManagerScript : MonoBehaviour
     {
         List<bool> SceneLockList = new List<bool>();
 
+        // Read as ProgressionManagerScript saves them: one byte per scene (1 = locked), from
+        // SOLO_SURVIVAL_NORMAL to COOP_LIFE_COUNT_NEXUS, Base64-encoded.
+        string tempString = SecurePlayerPrefs.GetString("SceneLocks", "password");
+        if (!string.IsNullOrEmpty(tempString))
+        {
+            byte[] bytes = Convert.FromBase64String(tempString);
+            for (int i = 0; i < bytes.Length && bytes[i] <= 1; i++)
+            {
+                SceneLockList.Add(bytes[i] == 1);
+            }
+        }
 
+        // No save, or one ProgressionManagerScript would reject: every scene counts as locked.
+        if (SceneLockList.Count != 18)
+        {
+            SceneLockList.Clear();
+            for (int i = 0; i < 18; i++)
+            {
+                SceneLockList.Add(true);
+            }
+        }
 
         return SceneLockList;
     }

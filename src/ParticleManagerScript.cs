@@ -387,11 +387,11 @@ public class ParticleManagerScript : MonoBehaviour {
 
         // The streak is passed the ship transform rather than a position, so it can follow the
         // ship while it plays.
-        GetAndEmitPooledDashStreakParticle(TargetPlayer.ShipTransform, TempRotation, TempGradient);
+        GetAndEmitPooledDashStreakParticle(TargetPlayer.ShipTransform, TempRotation, TempGradient, PlayerID);
     }
 
     //Get a pooled DASH STREAK particle and emit from it, or create one if there is no ready one
-    private void GetAndEmitPooledDashStreakParticle(Transform PlayerTransform, Vector3 Rotation, Gradient NewGradient)
+    private void GetAndEmitPooledDashStreakParticle(Transform PlayerTransform, Vector3 Rotation, Gradient NewGradient, PlayerShipControlScript.Player_ID PlayerID)
     {
         _isOk = false;
 
@@ -413,7 +413,7 @@ public class ParticleManagerScript : MonoBehaviour {
                 // The 1f here matches the 1f delay before reparenting. Changing one without the
                 // other leaves the streak either detached early or still attached to the ship
                 // after it ends.
-                _dashStreakParticlePool[i].StartCoroutine(_dashStreakParticlePool[i].EmitParticle(PlayerTransform, Rotation, NewGradient, 1f, false, false));
+                _dashStreakParticlePool[i].StartCoroutine(_dashStreakParticlePool[i].EmitParticle(PlayerTransform, Rotation, NewGradient, 1f, PlayerID, false, false));
 
                 StartCoroutine(InitializeParticleParent(_dashStreakParticlePool[i], _dashStreakParticleFolder, 1f));
 
@@ -427,16 +427,15 @@ public class ParticleManagerScript : MonoBehaviour {
         {
             GameObject newObject = (GameObject)Instantiate(_dashStreakParticlePrefab, Vector3.zero, Quaternion.identity);
 
-            // The dash streak prefab is read here as ParticleScript. This works because
-            // InitializeParticleParent also takes the pool's ParticleDashStreakScript entries as
-            // ParticleScript.
-            TempParticle = newObject.GetComponent<ParticleScript>();
+            // Read as the streak script so its per-player EmitParticle is the one called.
+            ParticleDashStreakScript TempStreak = newObject.GetComponent<ParticleDashStreakScript>();
+            TempParticle = TempStreak;
 
             newObject.SetActive(true);
 
             TempParticle.ParticleTransform.SetParent(PlayerTransform);
 
-            TempParticle.StartCoroutine(TempParticle.EmitParticle(PlayerTransform, Rotation, NewGradient, 1f, false, false));
+            TempStreak.StartCoroutine(TempStreak.EmitParticle(PlayerTransform, Rotation, NewGradient, 1f, PlayerID, false, false));
 
             // The overflow streak is destroyed at the same 1 second as its reparenting. Whichever
             // runs first decides whether it ever returns to the folder.

@@ -160,10 +160,9 @@ public class ScenesLockManagerScript : MonoBehaviour {
 	/// <summary>
 	/// Awake runs before any Start, so every entry has its controller and lock icon before the
 	/// first frame is drawn. GameManagerScript.Instance and its ParametersManager must already
-	/// exist when this runs, because they are read with no null check. The loaded flags are indexed
-	/// by difficulty only: index 0 is normal, 1 is hard and 2 is nexus. The array needs at least
-	/// three flags, or the first assigned entry throws IndexOutOfRangeException. Flags past index 2
-	/// are never read.
+	/// exist when this runs, because they are read with no null check. The loaded flags are in
+	/// ProgressionManagerScript's saved order: normal, hard and nexus of solo survival, collect and
+	/// life count, then of coop survival, collect and life count.
 	/// </summary>
 	void Awake()
 	{
@@ -230,11 +229,8 @@ public class ScenesLockManagerScript : MonoBehaviour {
 		if(_soloCollectNormalAnimator != null)
 		{
 			//If solo collect normal is locked, change animator params
-			if(_locksParams[0])
+			if(_locksParams[3])
 			{
-				// Collect reads the same three flags as survival. One saved flag per difficulty
-				// locks or unlocks that difficulty in every mode at once, so for example flag 1
-				// decides hard in survival, collect and life count alike.
 				_soloCollectNormalAnimator.runtimeAnimatorController = _lockedAnimator;
 				_soloCollectNormalLockImage.gameObject.SetActive(true);
 			}
@@ -249,7 +245,7 @@ public class ScenesLockManagerScript : MonoBehaviour {
 		if(_soloCollectHardAnimator != null)
 		{
 			//If solo collect hard is locked, change animator params
-			if(_locksParams[1])
+			if(_locksParams[4])
 			{
 				_soloCollectHardAnimator.runtimeAnimatorController = _lockedAnimator;
 				_soloCollectHardLockImage.gameObject.SetActive(true);
@@ -265,7 +261,7 @@ public class ScenesLockManagerScript : MonoBehaviour {
 		if(_soloCollectNexusAnimator != null)
 		{
 			//If solo collect nexus is locked, change animator params
-			if(_locksParams[2])
+			if(_locksParams[5])
 			{
 				_soloCollectNexusAnimator.runtimeAnimatorController = _lockedAnimator;
 				_soloCollectNexusLockImage.gameObject.SetActive(true);
@@ -281,10 +277,8 @@ public class ScenesLockManagerScript : MonoBehaviour {
 		if(_soloLifeCountNormalAnimator != null)
 		{
 			//If solo lifecount normal is locked, change animator params
-			if(_locksParams[0])
+			if(_locksParams[6])
 			{
-				// Life count also reads indices 0 to 2, so it cannot be locked apart from survival
-				// and collect at the same difficulty.
 				_soloLifeCountNormalAnimator.runtimeAnimatorController = _lockedAnimator;
 				_soloLifeCountNormalLockImage.gameObject.SetActive(true);
 			}
@@ -299,7 +293,7 @@ public class ScenesLockManagerScript : MonoBehaviour {
 		if(_soloLifeCountHardAnimator != null)
 		{
 			//If solo lifecount hard is locked, change animator params
-			if(_locksParams[1])
+			if(_locksParams[7])
 			{
 				_soloLifeCountHardAnimator.runtimeAnimatorController = _lockedAnimator;
 				_soloLifeCountHardLockImage.gameObject.SetActive(true);
@@ -315,7 +309,7 @@ public class ScenesLockManagerScript : MonoBehaviour {
 		if(_soloLifeCountNexusAnimator != null)
 		{
 			//If solo lifecount nexus is locked, change animator params
-			if(_locksParams[2])
+			if(_locksParams[8])
 			{
 				_soloLifeCountNexusAnimator.runtimeAnimatorController = _lockedAnimator;
 				_soloLifeCountNexusLockImage.gameObject.SetActive(true);
@@ -331,10 +325,8 @@ public class ScenesLockManagerScript : MonoBehaviour {
 		if(_coopSurvivalNormalAnimator != null)
 		{
 			//If coop survival normal is locked, change animator params
-			if(_locksParams[0])
+			if(_locksParams[9])
 			{
-				// Coop entries read the same flags as solo. There is no separate coop lock, so
-				// solo and coop at the same difficulty always show the same state.
 				_coopSurvivalNormalAnimator.runtimeAnimatorController = _lockedAnimator;
 				_coopSurvivalNormalLockImage.gameObject.SetActive(true);
 			}
@@ -349,7 +341,7 @@ public class ScenesLockManagerScript : MonoBehaviour {
 		if(_coopSurvivalHardAnimator != null)
 		{
 			//If coop survival hard is locked, change animator params
-			if(_locksParams[1])
+			if(_locksParams[10])
 			{
 				_coopSurvivalHardAnimator.runtimeAnimatorController = _lockedAnimator;
 				_coopSurvivalHardLockImage.gameObject.SetActive(true);
@@ -365,7 +357,7 @@ public class ScenesLockManagerScript : MonoBehaviour {
 		if(_coopSurvivalNexusAnimator != null)
 		{
 			//If coop survival nexus is locked, change animator params
-			if(_locksParams[2])
+			if(_locksParams[11])
 			{
 				_coopSurvivalNexusAnimator.runtimeAnimatorController = _lockedAnimator;
 				_coopSurvivalNexusLockImage.gameObject.SetActive(true);
@@ -381,7 +373,7 @@ public class ScenesLockManagerScript : MonoBehaviour {
 		if(_coopCollectNormalAnimator != null)
 		{
 			//If coop collect normal is locked, change animator params
-			if(_locksParams[0])
+			if(_locksParams[12])
 			{
 				_coopCollectNormalAnimator.runtimeAnimatorController = _lockedAnimator;
 				_coopCollectNormalLockImage.gameObject.SetActive(true);
@@ -397,7 +389,7 @@ public class ScenesLockManagerScript : MonoBehaviour {
 		if(_coopCollectHardAnimator != null)
 		{
 			//If coop collect hard is locked, change animator params
-			if(_locksParams[1])
+			if(_locksParams[13])
 			{
 				_coopCollectHardAnimator.runtimeAnimatorController = _lockedAnimator;
 				_coopCollectHardLockImage.gameObject.SetActive(true);
@@ -413,7 +405,7 @@ public class ScenesLockManagerScript : MonoBehaviour {
 		if(_coopCollectNexusAnimator != null)
 		{
 			//If coop collect nexus is locked, change animator params
-			if(_locksParams[2])
+			if(_locksParams[14])
 			{
 				_coopCollectNexusAnimator.runtimeAnimatorController = _lockedAnimator;
 				_coopCollectNexusLockImage.gameObject.SetActive(true);
@@ -429,7 +421,7 @@ public class ScenesLockManagerScript : MonoBehaviour {
 		if(_coopLifeCountNormalAnimator != null)
 		{
 			//If coop lifecount normal is locked, change animator params
-			if(_locksParams[0])
+			if(_locksParams[15])
 			{
 				_coopLifeCountNormalAnimator.runtimeAnimatorController = _lockedAnimator;
 				_coopLifeCountNormalLockImage.gameObject.SetActive(true);
@@ -445,7 +437,7 @@ public class ScenesLockManagerScript : MonoBehaviour {
 		if(_coopLifeCountHardAnimator != null)
 		{
 			//If coop lifecount hard is locked, change animator params
-			if(_locksParams[1])
+			if(_locksParams[16])
 			{
 				_coopLifeCountHardAnimator.runtimeAnimatorController = _lockedAnimator;
 				_coopLifeCountHardLockImage.gameObject.SetActive(true);
@@ -461,7 +453,7 @@ public class ScenesLockManagerScript : MonoBehaviour {
 		if(_coopLifeCountNexusAnimator != null)
 		{
 			//If coop lifecount nexus is locked, change animator params
-			if(_locksParams[2])
+			if(_locksParams[17])
 			{
 				_coopLifeCountNexusAnimator.runtimeAnimatorController = _lockedAnimator;
 				_coopLifeCountNexusLockImage.gameObject.SetActive(true);

@@ -310,7 +310,7 @@ public class SongListUIPanelScript : MonoBehaviour {
 			//Then move it downward
 			_panelRectTransform.anchoredPosition = new Vector2 (_panelRectTransform.anchoredPosition.x, _panelRectTransform.anchoredPosition.y + 100f);
 
-			_currentTopFieldID += 6;
+			_currentTopFieldID++;
 		}
 	}
 

@@ -116,6 +116,14 @@ public class SoundManagerScript : MonoBehaviour
 
     void Start()
     {
+        // After a reload that kept the sound manager (GameManagerScript.ReloadLevel), the kept one
+        // goes on with its music and this scene's own one gives way to it.
+        if (_instance != null && _instance != this)
+        {
+            GiveWayToKeptSoundManager();
+            return;
+        }
+
         // A music source adopted after a reload is still playing: the playlist goes on from its
         // song instead of starting a new one.
         if (BGMIsPlaying)
@@ -143,6 +151,27 @@ public class SoundManagerScript : MonoBehaviour
     {
         if (_instance == this)
             _instance = null;
+    }
+
+    /// <summary>
+    /// The kept sound manager takes the listeners this scene gave to this one (the previous
+    /// scene's are gone with it), joins this scene's GameManager, and this one is removed.
+    /// </summary>
+    void GiveWayToKeptSoundManager()
+    {
+        SoundManagerScript keptSoundManager = _instance;
+
+        keptSoundManager.OnNewSongPlayed = OnNewSongPlayed;
+        OnNewSongPlayed = null;
+
+        if (_gameManager != null)
+        {
+            keptSoundManager.GameManager = _gameManager;
+            _gameManager.LoadSavedSoundManager();
+        }
+
+        keptSoundManager.ApplyVolume();
+        Destroy(gameObject);
     }
     #endregion
 

@@ -580,6 +580,8 @@ public class SteamworksManagerScript : MonoBehaviour
 			Debug.Log ("Searching for Leaderboard (" + Name + ").");
 		} else {
 			Debug.LogError("Error : No Highscore to register !");
+			// Nothing to send: a waiting UpdateAllHighscores goes on to the next board.
+			_gameManager.HighScoresManager.OnlineScoreLoaded();
 		}
 	}
 	

@@ -351,9 +351,9 @@ public class WorkShopManagerScript : MonoBehaviour
 			{
 				_previousWS.gameObject.SetActive(false);
 
-				if(_gameManager.GameplayManager.CurrentGameMode == GameplayManagerScript.Current_Game_Mode.COLLECT && _previousWSIndex >= 0 && _previousWSIndex < InvokableWSScriptList.Count)
+				if(_gameManager.GameplayManager.CurrentGameMode == GameplayManagerScript.Current_Game_Mode.COLLECT)
 				{
-					_gameManager.OrbPoolManager.HideOrbs(InvokableWSScriptList[_previousWSIndex]);
+					_gameManager.OrbPoolManager.HideOrbs(_previousWS);
 				}
 			}
 			_previousWSIndex = _currentWSIndex;
@@ -493,12 +493,12 @@ public class WorkShopManagerScript : MonoBehaviour
 	private Vector3 ApplyGap(Vector3 NextPosition)
 	{
 		_nextGap = Gap;
-		if(_workShopScriptList[_currentWSIndex].GapAfter > Gap)
+		if(_currentWS.GapAfter > Gap)
 		{
-			_nextGap = _workShopScriptList[_currentWSIndex].GapAfter;
-			if(_workShopScriptList[_nextWSIndex].GapBefore > _workShopScriptList[_currentWSIndex].GapAfter)
+			_nextGap = _currentWS.GapAfter;
+			if(_nextWS.GapBefore > _currentWS.GapAfter)
 			{
-				_nextGap = _workShopScriptList[_nextWSIndex].GapBefore;
+				_nextGap = _nextWS.GapBefore;
 			}
 		}
 		if(_currentWSIndex != -1)

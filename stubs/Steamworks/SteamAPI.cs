@@ -44,6 +44,40 @@ namespace Steamworks
             LeaderboardStore.Save();
         }
 
+        // Another player's entry on a board (made when missing), as if they had uploaded it.
+        public static void SetEntry(string board, string user, int score, params int[] details)
+        {
+            LeaderboardStore.Board found = LeaderboardStore.FindOrCreate(board);
+            ulong id = IdOf(user).m_SteamID;
+            LeaderboardStore.Entry entry = found.Find(id);
+            if (entry == null)
+            {
+                entry = new LeaderboardStore.Entry();
+                entry.SteamId = id;
+                found.Entries.Add(entry);
+            }
+            entry.Name = user;
+            entry.Score = score;
+            entry.Details = (int[])details.Clone();
+            LeaderboardStore.Save();
+        }
+
+        // What a board holds for a user; false when the board or the entry does not exist.
+        public static bool GetEntry(string board, string user, out int score, out int[] details)
+        {
+            score = 0;
+            details = null;
+            LeaderboardStore.Board found = LeaderboardStore.Get(LeaderboardStore.HandleOf(board));
+            LeaderboardStore.Entry entry = found == null ? null : found.Find(IdOf(user).m_SteamID);
+            if (entry == null)
+            {
+                return false;
+            }
+            score = entry.Score;
+            details = (int[])entry.Details.Clone();
+            return true;
+        }
+
         // Back to the environment setting, with no pending results and no listeners.
         public static void Reset()
         {

@@ -549,6 +549,10 @@ namespace UnityEngine
             object mapped;
             if (map.TryGetValue(value, out mapped)) return mapped;
             Type type = value.GetType();
+            // A listener wired to an object inside the cloned hierarchy calls the clone, as Unity's persistent calls do.
+            Delegate call = value as Delegate;
+            if (call != null && call.Target != null && map.TryGetValue(call.Target, out mapped))
+                return Delegate.CreateDelegate(type, mapped, call.Method);
             if (type.IsPrimitive || value is string || type.IsEnum || value is Delegate) return value;
             if (value is Object && !(value is Material)) return value;
             if (type.IsValueType) return value;

@@ -236,9 +236,18 @@ namespace UnityEngine
                 new Resolution { width = 1920, height = 1080, refreshRate = 60 }
             };
             _current = _resolutions[_resolutions.Length - 1];
-            fullScreen = true;
             showCursor = true;
+            // As Unity's player does, the resolution and full-screen state last set are kept in PlayerPrefs
+            // and used at the next start.
+            if (PlayerPrefs.HasKey(WidthKey) && PlayerPrefs.HasKey(HeightKey))
+                _current = new Resolution { width = PlayerPrefs.GetInt(WidthKey), height = PlayerPrefs.GetInt(HeightKey), refreshRate = _current.refreshRate };
+            _fullScreen = PlayerPrefs.GetInt(FullScreenKey, 1) == 1;
         }
+
+        private const string WidthKey = "Screenmanager Resolution Width";
+        private const string HeightKey = "Screenmanager Resolution Height";
+        private const string FullScreenKey = "Screenmanager Is Fullscreen mode";
+        private static bool _fullScreen;
 
         public static Resolution[] resolutions
         {
@@ -260,13 +269,23 @@ namespace UnityEngine
             get { return _current.height; }
         }
 
-        public static bool fullScreen { get; set; }
+        public static bool fullScreen
+        {
+            get { return _fullScreen; }
+            set
+            {
+                _fullScreen = value;
+                PlayerPrefs.SetInt(FullScreenKey, value ? 1 : 0);
+            }
+        }
 
         public static bool showCursor { get; set; }
 
         public static void SetResolution(int width, int height, bool fullscreen)
         {
             _current = new Resolution { width = width, height = height, refreshRate = _current.refreshRate };
+            PlayerPrefs.SetInt(WidthKey, width);
+            PlayerPrefs.SetInt(HeightKey, height);
             fullScreen = fullscreen;
         }
     }
@@ -275,9 +294,10 @@ namespace UnityEngine
     {
         private static int _level = 3;
 
+        // As Unity's player does, the level last set is kept in PlayerPrefs and used at the next start.
         internal static void Reset()
         {
-            _level = 3;
+            _level = PlayerPrefs.GetInt("UnityGraphicsQuality", 3);
         }
 
         public static string[] names
@@ -293,6 +313,7 @@ namespace UnityEngine
         public static void SetQualityLevel(int index)
         {
             _level = Mathf.Clamp(index, 0, names.Length - 1);
+            PlayerPrefs.SetInt("UnityGraphicsQuality", _level);
         }
 
         public static void SetQualityLevel(int index, bool applyExpensiveChanges)

@@ -1,0 +1,457 @@
+using System;
+using System.Collections.Generic;
+using Steamworks;
+using UnityEngine;
+using UnityEngine.UI;
+using XInputDotNetPure;
+using Xunit;
+using GameType = GameplayManagerScript.Current_Game_Type;
+using GameMode = GameplayManagerScript.Current_Game_Mode;
+using ModesList = GameplayManagerScript.Game_Modes_List;
+
+// The options screens and the saved settings (ParametersManagerScript, InterfaceManagerScript's option handlers),
+// each looked at again after the game restarts on the same PlayerPrefs file.
+public class SettingsTests : GameTest
+{
+    private static readonly string[] UIFields =
+    {
+        "_currentGraphicsQualityText", "_currentDisplayModeText", "_currentResolutionText", "_currentMusicVolumeText",
+        "_currentFXVolumeText", "_currentSensitivityPlayerSoloText", "_currentSensitivityPlayerOneText", "_currentSensitivityPlayerTwoText",
+        "_setToDefaultScreenText", "_currentSelectedColor1Text", "_currentSelectedColor2Text", "_currentSelectedShipText",
+        "_playerNameGameOptionsPanelText", "_playerNameInputFieldText", "_shipSelectionLockText", "_playerSoloVibrationToggle",
+        "_playerOneVibrationToggle", "_playerTwoVibrationToggle", "_antiAliasingToggle", "_SSAOToggle", "_motionBlurToggle"
+    };
+
+    private ParametersManagerScript _pm;
+    private InterfaceManagerScript _im;
+    private SoundManagerScript _sm;
+    private ProgressionManagerScript _progression;
+    private AudioSource _fx;
+    private AudioClip _cancelClip;
+    private Transform _camera;
+    private readonly Dictionary<string, Component> _ui = new Dictionary<string, Component>();
+
+    // A text or toggle of the options screens by its field name without "_current", "_", "Text" or "Toggle".
+    private Text T(string key) { return (Text)_ui[key]; }
+    private Toggle Tg(string key) { return (Toggle)_ui[key]; }
+    private string Shown(params string[] keys)
+    {
+        List<string> texts = new List<string>();
+        foreach (string key in keys) texts.Add(T(key).text);
+        return string.Join(" ", texts);
+    }
+    private string Customized() { return Shown("SelectedColor1", "SelectedColor2", "SelectedShip"); }
+    private static int[] Prefs(params string[] keys)
+    {
+        int[] values = new int[keys.Length];
+        for (int i = 0; i < keys.Length; i++) values[i] = PlayerPrefs.HasKey(keys[i]) ? PlayerPrefs.GetInt(keys[i]) : -1;
+        return values;
+    }
+
+    // A scene as the game's hold it, joined by GameManagerScript: the menu with its options screens, or a run with
+    // the camera and its effects.
+    private void RestartIn(GameType type, GameMode mode = GameMode.SURVIVAL)
+    {
+        Restart();
+        BuildScene(type, mode);
+    }
+
+    private void BuildScene(GameType type, GameMode mode = GameMode.SURVIVAL)
+    {
+        _ui.Clear();
+        Host.Build(() =>
+        {
+            GameObject root = new GameObject("GameManager");
+            GameplayManagerScript gameplay = Make<GameplayManagerScript>("Gameplay", "_currentGameType", type, "_currentGameMode", mode);
+            GameObject sound = new GameObject("Sound");
+            _fx = sound.AddComponent<AudioSource>();
+            _cancelClip = AudioClip.Create("cancel", 4410, 1, 44100, false);
+            _sm = Add<SoundManagerScript>(sound, "_BGMSource", new GameObject("BGM").AddComponent<AudioSource>(),
+                "_FXSources", new List<AudioSource> { _fx }, "_cancelClip", _cancelClip);
+            List<Color> colours = new List<Color>();
+            List<Gradient> gradients = new List<Gradient>(), fusions = new List<Gradient>();
+            for (int i = 0; i < 7; i++) { colours.Add(new Color(i / 7f, 0f, 1f - i / 7f)); gradients.Add(new Gradient()); }
+            for (int i = 0; i < 21; i++) fusions.Add(new Gradient());
+            _pm = Make<ParametersManagerScript>("Parameters", "_colourList", colours, "_baseGradientList", gradients, "_FusionGradientList", fusions);
+
+            List<object> fields = new List<object> { "_soundManager", _sm, "_gameplayManager", gameplay, "_parametersManager", _pm };
+            if (type == GameType.MENU)
+            {
+                _progression = Make<ProgressionManagerScript>("Progression");
+                fields.AddRange(new object[] { "_interfaceManager", BuildOptionsScreens(), "_progressionManager", _progression,
+                    "_keyBindingManager", Make<KeyBindingManagerScript>("KeyBinding"), "_highScoresManager", Make<HighScoresManagerScript>("HighScores") });
+            }
+            else
+            {
+                _camera = new GameObject("MainCamera").transform;
+                _camera.gameObject.AddComponent<AntialiasingAsPostEffect>();
+                _camera.gameObject.AddComponent<SSAOPro>();
+                _camera.gameObject.AddComponent<AmplifyMotionEffect>();
+                fields.AddRange(new object[] { "_cameraManager", Make<CameraManagerScript>("Camera", "_mainCameraTransform", _camera) });
+            }
+            if (SteamHost.User != null) fields.AddRange(new object[] { "_steamworksManager", Make<SteamworksManagerScript>("Steamworks") });
+            Add<GameManagerScript>(root, fields.ToArray());
+        });
+        Host.Frame();
+    }
+
+    private InterfaceManagerScript BuildOptionsScreens()
+    {
+        List<object> fields = new List<object>();
+        foreach (string f in UIFields)
+        {
+            string key = f.Replace("_current", "").Replace("Text", "").Replace("Toggle", "").TrimStart('_');
+            _ui[key] = f.EndsWith("Text") ? (Component)new GameObject(f).AddComponent<Text>() : new GameObject(f).AddComponent<Toggle>();
+            fields.Add(f); fields.Add(_ui[key]);
+        }
+        foreach (string f in new string[] { "_fakeShipSoloGO", "_fakeShipMultiOneGO", "_fakeShipMultiTwoGO" })
+        {
+            List<GameObject> ships = new List<GameObject>();
+            for (int i = 0; i < 5; i++) ships.Add(new GameObject(f + i));
+            fields.Add(f); fields.Add(ships);
+        }
+        fields.AddRange(new object[] { "_fakeShipSoloAnimator", new GameObject("FakeShip").AddComponent<Animator>(),
+            "_shipSelectionFieldAnimator", new GameObject("ShipField").AddComponent<Animator>(),
+            "_MenuRootCanvas", new GameObject("MenuRoot").AddComponent<CanvasGroup>() });
+        return _im = Make<InterfaceManagerScript>("Interface", fields.ToArray());
+    }
+
+    private static void Repeat(int times, Action action)
+    {
+        for (int i = 0; i < times; i++) action();
+    }
+
+    [Fact]
+    public void ResolutionStepsThroughTheListAndIsApplied()
+    {
+        RestartIn(GameType.MENU);
+        _pm.GetUpperResolution();
+        Assert.Equal("1920x1080", T("Resolution").text);
+        _pm.GetLowerResolution();
+        Assert.Equal("1600x900 1600x900", Shown("Resolution") + " " + _pm.CurrentResolutionString);
+        Repeat(4, _pm.GetLowerResolution);
+        Assert.Equal("1024x768", _pm.CurrentResolutionString);
+        _pm.GetUpperResolution();
+        Assert.Equal("1280x720 1280x720", Shown("Resolution") + " " + _pm.CurrentResolutionString);
+
+        // Windowed: set at once. Full screen: the screen leaves and re-enters full screen on the next frame.
+        _pm.ChangeCurrentDisplayMode();
+        _pm.ApplyCurrentResolutionAndWindowMode();
+        Assert.Equal(1280, Screen.currentResolution.width);
+        Assert.False(Screen.fullScreen);
+        _pm.ChangeCurrentDisplayMode();
+        _pm.ApplyCurrentResolutionAndWindowMode();
+        Host.Frames(2);
+        Assert.True(Screen.fullScreen);
+
+        RestartIn(GameType.MENU);
+        Assert.Equal("1280x720", T("Resolution").text);
+        _pm.GetLowerResolution();
+        Assert.Equal("1024x768", _pm.CurrentResolutionString);
+    }
+
+    [Fact]
+    public void DisplayModeSwitchesAndAppliesTheModeGiven()
+    {
+        RestartIn(GameType.MENU);
+        Assert.Equal("FULLSCREEN", T("DisplayMode").text);
+        _pm.ChangeCurrentDisplayMode();
+        Assert.Equal("WINDOWED", T("DisplayMode").text);
+        _pm.ApplyDisplayMode(_pm.CurrentDisplayMode);
+        Assert.False(Screen.fullScreen);
+        Assert.Equal(ParametersManagerScript.DisplayMode.WINDOWED, _pm.CurrentDisplayMode);
+        _pm.ApplyDisplayMode(ParametersManagerScript.DisplayMode.FULLSCREEN);
+        Assert.True(Screen.fullScreen);
+        _pm.ApplyDisplayMode(ParametersManagerScript.DisplayMode.WINDOWED);
+        Assert.False(Screen.fullScreen);
+        Assert.Equal("WINDOWED", T("DisplayMode").text);
+
+        RestartIn(GameType.MENU);
+        Assert.Equal("WINDOWED", T("DisplayMode").text);
+        _pm.ChangeCurrentDisplayMode();
+        Assert.Equal("FULLSCREEN", T("DisplayMode").text);
+    }
+
+    [Fact]
+    public void GraphicsQualityStepsFromLowToVeryHighAndIsApplied()
+    {
+        RestartIn(GameType.MENU);
+        _pm.IncreaseCurrentGraphicsQuality();
+        Assert.Equal("VERY HIGH", T("GraphicsQuality").text);
+        List<string> seen = new List<string>();
+        for (int i = 0; i < 4; i++) { _pm.DecreaseCurrentGraphicsQuality(); seen.Add(T("GraphicsQuality").text); }
+        Assert.Equal(new[] { "HIGH", "MEDIUM", "LOW", "LOW" }, seen);
+        Assert.Equal(3, QualitySettings.GetQualityLevel());
+        _pm.IncreaseCurrentGraphicsQuality();
+        _pm.ApplyCurrentGraphicsQuality();
+        Assert.Equal(1, QualitySettings.GetQualityLevel());
+
+        RestartIn(GameType.MENU);
+        Assert.Equal("MEDIUM", T("GraphicsQuality").text);
+    }
+
+    [Fact]
+    public void AdvancedVideoTogglesAreSavedAndSwitchTheirCameraEffectOff()
+    {
+        RestartIn(GameType.MENU);
+        _im.LoadAdvanceVideoSettings();
+        Assert.True(Tg("antiAliasing").isOn && Tg("SSAO").isOn && Tg("motionBlur").isOn);
+        _im.ToggleSSAOSetting();
+        _im.ToggleMotionBlurSetting();
+        Assert.Equal(new[] { 1, 0, 0 }, Prefs("VideoSetting-AA", "VideoSetting-SSAO", "VideoSetting-MotionBlur"));
+
+        RestartIn(GameType.MENU);
+        _im.LoadAdvanceVideoSettings();
+        Assert.True(Tg("antiAliasing").isOn && !Tg("SSAO").isOn && !Tg("motionBlur").isOn);
+
+        RestartIn(GameType.SOLO);
+        Assert.True(_camera.GetComponent<AntialiasingAsPostEffect>().enabled);
+        Assert.False(_camera.GetComponent<SSAOPro>().enabled);
+        Assert.False(_camera.GetComponent<AmplifyMotionEffect>().enabled);
+    }
+
+    [Fact]
+    public void SensitivityPerPlayerStaysWithinZeroToEightIsShownAndSaved()
+    {
+        RestartIn(GameType.MENU);
+        Repeat(7, _pm.IncreaseSensitivityPSolo);
+        Repeat(3, _pm.DecreaseSensitivityPOne);
+        Assert.Equal("8 0", Shown("SensitivityPlayerSolo", "SensitivityPlayerOne"));
+        _pm.IncreaseSensitivityPOne();
+        _pm.DecreaseSensitivityPTwo();
+        Assert.Equal("8 1 1", Shown("SensitivityPlayerSolo", "SensitivityPlayerOne", "SensitivityPlayerTwo"));
+
+        // A run loads them when it starts.
+        RestartIn(GameType.COOP);
+        Assert.Equal(new[] { 8, 1, 1 }, new[] { _pm.SensitivityPlayerSolo, _pm.SensitivityPlayerOne, _pm.SensitivityPlayerTwo });
+    }
+
+    [Fact]
+    public void VibrationTogglesAreSavedAndHandedToThePads()
+    {
+        RestartIn(GameType.MENU);
+        _im.InitializeControlsOptions();
+        Assert.True(Tg("playerSoloVibration").isOn);
+        _im.TogglePlayerSoloVibration();
+        _im.TogglePlayerTwoVibration();
+        Assert.True(!Tg("playerSoloVibration").isOn && Tg("playerOneVibration").isOn && !Tg("playerTwoVibration").isOn);
+
+        foreach (GameType run in new[] { GameType.COOP, GameType.SOLO })
+        {
+            Restart();
+            GamePad.Connect(PlayerIndex.One);
+            GamePad.Connect(PlayerIndex.Two);
+            Xbox360ControllerManagerScript xcm = Xbox360ControllerManagerScript.Instance;
+            xcm.InitializeConnectionGamePadOne(false, false);
+            xcm.InitializeConnectionGamePadTwo(false, false);
+            BuildScene(run);
+            if (run == GameType.COOP)
+                Assert.True(xcm.GamePadOne.EnableVibration && !xcm.GamePadTwo.EnableVibration);
+            else
+                Assert.False(xcm.GamePadOne.EnableVibration);
+        }
+    }
+
+    [Fact]
+    public void VolumesStayWithinZeroToTenAreShownSavedAndApplied()
+    {
+        RestartIn(GameType.MENU);
+        _pm.IncreaseMusicVolume();
+        Assert.Equal("10 10", Shown("MusicVolume", "FXVolume"));
+        Repeat(11, _pm.DecreaseMusicVolume);
+        Repeat(3, _pm.DecreaseFXVolume);
+        Assert.Equal("0 7", Shown("MusicVolume", "FXVolume"));
+        Assert.Equal(0.7f, _fx.volume, 3);
+        _pm.IncreaseFXVolume();
+        Assert.Equal(0f, _sm.BGMSource.volume, 3);
+        Assert.Equal(0.8f, _fx.volume, 3);
+
+        RestartIn(GameType.MENU);
+        Assert.Equal("0 8", Shown("MusicVolume", "FXVolume"));
+        Assert.Equal(0f, _sm.BGMSource.volume, 3);
+        Assert.Equal(0.8f, _fx.volume, 3);
+    }
+
+    [Fact]
+    public void PlayerNameIsSavedAndAnEmptyOneIsRefused()
+    {
+        RestartIn(GameType.MENU);
+        Assert.Equal("Player", _pm.CurrentPlayerName);
+        T("playerNameInputField").text = "Ace";
+        _im.SavePlayerName();
+        T("playerNameInputField").text = "";
+        _im.SavePlayerName();
+        Assert.Equal("Ace Ace", Shown("playerNameGameOptionsPanel", "playerNameInputField"));
+        Assert.Same(_cancelClip, _fx.clip);
+        Assert.True(_fx.isPlaying);
+
+        RestartIn(GameType.MENU);
+        Assert.Equal("Ace", _pm.CurrentPlayerName);
+
+        // Signed in: the service's name is the player's.
+        SteamHost.User = "Nova";
+        RestartIn(GameType.MENU);
+        _im.LoadPlayerName();
+        Assert.Equal("Nova", T("playerNameGameOptionsPanel").text);
+    }
+
+    [Fact]
+    public void ColoursAndShipAreKeptPerSoloAndCoop()
+    {
+        RestartIn(GameType.MENU);
+        _progression.UnlockAllShips();
+        _im.LoadPlayerColorsAndShip();
+        Assert.Equal("YELLOW BLUE REINOH", Customized());
+        _im.ChangeColorUp(0);
+        _im.ChangeShipUp();
+        Host.SetField(_im, "_currentDisplayedPlayerColourSelection", 1);
+        _im.LoadPlayerColorsAndShip();
+        Assert.Equal("YELLOW BLUE REINOH", Customized());
+        _im.ChangeColorDown(1);
+        _im.ChangeShipDown();
+
+        RestartIn(GameType.MENU);
+        _im.LoadPlayerColorsAndShip();
+        Assert.Equal("CYAN BLUE PHANTOM", Customized());
+        Host.SetField(_im, "_currentDisplayedPlayerColourSelection", 1);
+        _im.LoadPlayerColorsAndShip();
+        Assert.Equal("YELLOW RED ARK", Customized());
+
+        // Two equal colours fall back to yellow and blue, saved.
+        PlayerPrefs.SetInt("SoloColour1", 3);
+        PlayerPrefs.SetInt("SoloColour2", 3);
+        _pm.LoadPlayerSoloColours();
+        Assert.Equal(new[] { 6, 0 }, new[] { _pm.CurrentColour1Int, _pm.CurrentColour2Int });
+        Assert.Equal(new[] { 6, 0 }, Prefs("SoloColour1", "SoloColour2"));
+    }
+
+    [Fact]
+    public void TheFusionGradientFollowsEachPairOfColours()
+    {
+        RestartIn(GameType.MENU);
+        List<string> wrong = new List<string>();
+        for (int a = 0; a < 7; a++)
+            for (int b = 0; b < 7; b++)
+            {
+                if (a == b) continue;
+                _pm.SavePlayerCoopColours(a, b);
+                _pm.LoadPlayerCoopColours();
+                string pair = (ParametersManagerScript.BasePlayerColor)Math.Min(a, b) + "_" + (ParametersManagerScript.BasePlayerColor)Math.Max(a, b);
+                string got = ((ParametersManagerScript.FusionPlayerColor)_pm.CurrentGradientFusionInt).ToString();
+                if (got != pair) wrong.Add(a + "," + b + "=" + got);
+            }
+        Assert.Empty(wrong);
+    }
+
+    [Fact]
+    public void ModsAreKeptPerGameModeAndLoadedByTheRun()
+    {
+        RestartIn(GameType.MENU);
+        Mods mods = new Mods();
+        mods.TimeBomb = true;
+        mods.CloserCamera = true;
+        _pm.SaveMods(ModesList.COOP_COLLECT, mods);
+
+        RestartIn(GameType.COOP, GameMode.COLLECT);
+        Assert.Equal(ModesList.COOP_COLLECT, _pm.CurrentModsGameMode);
+        Assert.True(_pm.CurrentMods.TimeBomb && _pm.CurrentMods.CloserCamera && !_pm.CurrentMods.NoRespawn);
+        foreach (ModesList other in new[] { ModesList.SOLO_COLLECT, ModesList.COOP_SURVIVAL })
+            Assert.Equal(new int[10], _pm.LoadMods(other).ToInts());
+    }
+
+    [Fact]
+    public void AudioShipAndControlsAreResetToDefaults()
+    {
+        RestartIn(GameType.MENU);
+        _progression.UnlockAllShips();
+        _im.LoadPlayerColorsAndShip();
+        Repeat(4, _pm.DecreaseMusicVolume);
+        _pm.DecreaseFXVolume();
+        _im.ChangeColorUp(1);
+        _im.ChangeShipUp();
+        _pm.IncreaseSensitivityPSolo();
+        _pm.DecreaseSensitivityPTwo();
+        _im.InitializeControlsOptions();
+        _im.TogglePlayerOneVibration();
+
+        Action[] launches = { _im.LaunchDefaultScreenAudio, _im.LaunchDefaultScreenCustomizeShip, _im.LaunchDefaultScreenPlayerSoloControls,
+            _im.LaunchDefaultScreenPlayerOneControls, _im.LaunchDefaultScreenPlayerTwoControls };
+        foreach (Action launch in launches)
+        {
+            launch();
+            Assert.EndsWith("TO DEFAULT ?", T("setToDefaultScreen").text);
+            _im.ExecuteSetToDefaultFunction();
+        }
+        Host.Frames(45);
+        Assert.Equal("10 10 YELLOW BLUE REINOH 2 2 2", Shown("MusicVolume", "FXVolume") + " " + Customized() + " " +
+            Shown("SensitivityPlayerSolo", "SensitivityPlayerOne", "SensitivityPlayerTwo"));
+        Assert.Equal(1f, _sm.BGMSource.volume, 3);
+        Assert.True(Tg("playerOneVibration").isOn);
+
+        RestartIn(GameType.MENU);
+        _im.LoadPlayerColorsAndShip();
+        Assert.Equal("10 10 YELLOW BLUE REINOH", Shown("MusicVolume", "FXVolume") + " " + Customized());
+        Assert.Equal(new[] { 2, 2, 2, 1, 1, 1 }, Prefs("IPSoloSensitivity", "IPOneSensitivity", "IPTwoSensitivity",
+            "IPSoloEnableVibration", "IPOneEnableVibration", "IPTwoEnableVibration"));
+    }
+
+    [Fact]
+    public void BindingsAndHighscoresAreResetToDefaults()
+    {
+        RestartIn(GameType.MENU);
+        string[] keys = { "KeyBindingKeyboardPlayerSolo", "KeyBindingKeyboardPlayer1", "KeyBindingKeyboardPlayer2",
+            "KeyBindingGamePadPlayerSolo", "KeyBindingGamePadPlayer1", "KeyBindingGamePadPlayer2" };
+        string[] changed = { "W", "S", "A", "D", "H", "J", "L" };
+        foreach (string key in keys) PlayerPrefsX.SetStringArray(key, changed);
+        HighScoresManagerScript highScores = GameManagerScript.Instance.HighScoresManager;
+        GameplayManagerScript.Current_Game_Difficulty hard = GameplayManagerScript.Current_Game_Difficulty.HARD;
+        highScores.SaveScoresInTheList(55f, 0f, GameType.COOP, GameMode.SURVIVAL, hard);
+        Assert.Equal(55f, highScores.GetHighestScore(GameType.COOP, GameMode.SURVIVAL, hard));
+
+        // Each player's keyboard and pad sets, and no other.
+        Action[] launches = { _im.LaunchDefaultScreenPlayerSoloBinding, _im.LaunchDefaultScreenPlayerOneBinding, _im.LaunchDefaultScreenPlayerTwoBinding };
+        for (int i = 0; i < 3; i++)
+        {
+            launches[i]();
+            _im.ExecuteSetToDefaultFunction();
+            Assert.NotEqual(changed, PlayerPrefsX.GetStringArray(keys[i]));
+            Assert.NotEqual(changed, PlayerPrefsX.GetStringArray(keys[i + 3]));
+            for (int j = i + 1; j < 3; j++) Assert.Equal(changed, PlayerPrefsX.GetStringArray(keys[j]));
+        }
+        Assert.Equal(new[] { "Up", "Down", "Left", "Right", "G", "J", "K" }, PlayerPrefsX.GetStringArray("KeyBindingKeyboardPlayer1"));
+
+        _im.LaunchDefaultScreenHighscores();
+        _im.ExecuteSetToDefaultFunction();
+        RestartIn(GameType.MENU);
+        Assert.Equal(0f, GameManagerScript.Instance.HighScoresManager.GetHighestScore(GameType.COOP, GameMode.SURVIVAL, hard));
+    }
+
+    [Fact]
+    public void MissingSettingsGetTheirDefaultsAndSavedOnesAreKept()
+    {
+        PlayerPrefs.SetInt("VolumeMusic", 3);
+        PlayerPrefs.SetString("PlayerName", "Zed");
+        PlayerPrefs.SetInt("IPSoloSensitivity", 5);
+        PlayerPrefs.SetInt("IPTwoEnableVibration", 0);
+        PlayerPrefs.SetInt("VideoSetting-SSAO", 0);
+        PlayerPrefs.SetInt("SoloColour1", 1);
+        PlayerPrefs.SetInt("SoloColour2", 2);
+        RestartIn(GameType.MENU);
+        Mods kept = new Mods();
+        kept.NoRespawn = true;
+        _pm.SaveMods(ModesList.SOLO_LIFE_COUNT, kept);
+        PlayerPrefs.DeleteKey("CoopColour2");
+        PlayerPrefs.DeleteKey("VolumeFX");
+        RestartIn(GameType.MENU);
+
+        Assert.Equal(new[] { 3, 10, 5, 2, 2, 1, 1, 0, 1, 0, 1, 1, 2, 6, 0, 0, 0, 0 }, Prefs("VolumeMusic", "VolumeFX",
+            "IPSoloSensitivity", "IPOneSensitivity", "IPTwoSensitivity", "IPSoloEnableVibration", "IPOneEnableVibration",
+            "IPTwoEnableVibration", "VideoSetting-AA", "VideoSetting-SSAO", "VideoSetting-MotionBlur", "SoloColour1", "SoloColour2",
+            "CoopColour1", "CoopColour2", "PlayerSoloDeathCount", "PlayerOneDeathCount", "PlayerTwoDeathCount"));
+        Assert.Equal("Zed", PlayerPrefs.GetString("PlayerName"));
+        Assert.True(PlayerPrefs.HasKey("SongEnableInfo"));
+        Assert.True(_pm.LoadMods(ModesList.SOLO_LIFE_COUNT).NoRespawn);
+        foreach (ModesList mode in Enum.GetValues(typeof(ModesList)))
+            Assert.True(PlayerPrefs.HasKey(mode.ToString()), mode.ToString());
+    }
+}
