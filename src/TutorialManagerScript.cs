@@ -94,6 +94,8 @@ public class TutorialManagerScript : MonoBehaviour {
         while(_tempFloat < 3f) {
             yield return null;
         }
+        // The counter is reused by later steps, so later dashes must no longer raise it.
+        _gameManager.GameplayManager.PlayerSolo.OnPlayerDash -= CountDash;
         _tutorialUIAnimator.SetTrigger("HideDashTutorial");
 
         yield return new WaitForSeconds(2f);
@@ -142,6 +144,8 @@ public class TutorialManagerScript : MonoBehaviour {
         while(_tempFloat < 6f) {
             yield return null;
         }
+        _gameManager.GameplayManager.PlayerCoopOne.OnPlayerDash -= CountDash;
+        _gameManager.GameplayManager.PlayerCoopTwo.OnPlayerDash -= CountDash;
         _tutorialUIAnimator.SetTrigger("HideDashTutorial");
 
         yield return new WaitForSeconds(2f);

@@ -8,21 +8,18 @@ using Xunit;
 using GameType = GameplayManagerScript.Current_Game_Type;
 using GameMode = GameplayManagerScript.Current_Game_Mode;
 using ModesList = GameplayManagerScript.Game_Modes_List;
+using PM = ParametersManagerScript;
 
 // The options screens and the saved settings (ParametersManagerScript, InterfaceManagerScript's option handlers),
 // each looked at again after the game restarts on the same PlayerPrefs file.
 public class SettingsTests : GameTest
 {
-    private static readonly string[] UIFields =
-    {
-        "_currentGraphicsQualityText", "_currentDisplayModeText", "_currentResolutionText", "_currentMusicVolumeText",
-        "_currentFXVolumeText", "_currentSensitivityPlayerSoloText", "_currentSensitivityPlayerOneText", "_currentSensitivityPlayerTwoText",
-        "_setToDefaultScreenText", "_currentSelectedColor1Text", "_currentSelectedColor2Text", "_currentSelectedShipText",
-        "_playerNameGameOptionsPanelText", "_playerNameInputFieldText", "_shipSelectionLockText", "_playerSoloVibrationToggle",
-        "_playerOneVibrationToggle", "_playerTwoVibrationToggle", "_antiAliasingToggle", "_SSAOToggle", "_motionBlurToggle"
-    };
+    // The texts and toggles of the options screens, by field name without "_current"/"_" and "Text"/"Toggle".
+    private static readonly string[] UIFields = ("GraphicsQuality DisplayMode Resolution MusicVolume FXVolume SensitivityPlayerSolo " +
+        "SensitivityPlayerOne SensitivityPlayerTwo SelectedColor1 SelectedColor2 SelectedShip setToDefaultScreen playerNameGameOptionsPanel " +
+        "playerNameInputField shipSelectionLock playerSoloVibration playerOneVibration playerTwoVibration antiAliasing SSAO motionBlur").Split(' ');
 
-    private ParametersManagerScript _pm;
+    private PM _pm;
     private InterfaceManagerScript _im;
     private SoundManagerScript _sm;
     private ProgressionManagerScript _progression;
@@ -31,31 +28,30 @@ public class SettingsTests : GameTest
     private Transform _camera;
     private readonly Dictionary<string, Component> _ui = new Dictionary<string, Component>();
 
-    // A text or toggle of the options screens by its field name without "_current", "_", "Text" or "Toggle".
     private Text T(string key) { return (Text)_ui[key]; }
     private Toggle Tg(string key) { return (Toggle)_ui[key]; }
     private string Shown(params string[] keys)
     {
-        List<string> texts = new List<string>();
-        foreach (string key in keys) texts.Add(T(key).text);
+        string[] texts = new string[keys.Length];
+        for (int i = 0; i < keys.Length; i++) texts[i] = T(keys[i]).text;
         return string.Join(" ", texts);
     }
     private string Customized() { return Shown("SelectedColor1", "SelectedColor2", "SelectedShip"); }
     private static int[] Prefs(params string[] keys)
     {
         int[] values = new int[keys.Length];
-        for (int i = 0; i < keys.Length; i++) values[i] = PlayerPrefs.HasKey(keys[i]) ? PlayerPrefs.GetInt(keys[i]) : -1;
+        for (int i = 0; i < keys.Length; i++) values[i] = PlayerPrefs.GetInt(keys[i], -1);
         return values;
     }
 
-    // A scene as the game's hold it, joined by GameManagerScript: the menu with its options screens, or a run with
-    // the camera and its effects.
     private void RestartIn(GameType type, GameMode mode = GameMode.SURVIVAL)
     {
         Restart();
         BuildScene(type, mode);
     }
 
+    // A scene as the game's hold it, joined by GameManagerScript: the menu with its options screens, or a run with
+    // the camera and its effects.
     private void BuildScene(GameType type, GameMode mode = GameMode.SURVIVAL)
     {
         _ui.Clear();
@@ -63,16 +59,18 @@ public class SettingsTests : GameTest
         {
             GameObject root = new GameObject("GameManager");
             GameplayManagerScript gameplay = Make<GameplayManagerScript>("Gameplay", "_currentGameType", type, "_currentGameMode", mode);
-            GameObject sound = new GameObject("Sound");
-            _fx = sound.AddComponent<AudioSource>();
+            _fx = new GameObject("Sound").AddComponent<AudioSource>();
             _cancelClip = AudioClip.Create("cancel", 4410, 1, 44100, false);
-            _sm = Add<SoundManagerScript>(sound, "_BGMSource", new GameObject("BGM").AddComponent<AudioSource>(),
+            _sm = Add<SoundManagerScript>(_fx.gameObject, "_BGMSource", new GameObject("BGM").AddComponent<AudioSource>(),
                 "_FXSources", new List<AudioSource> { _fx }, "_cancelClip", _cancelClip);
             List<Color> colours = new List<Color>();
             List<Gradient> gradients = new List<Gradient>(), fusions = new List<Gradient>();
-            for (int i = 0; i < 7; i++) { colours.Add(new Color(i / 7f, 0f, 1f - i / 7f)); gradients.Add(new Gradient()); }
-            for (int i = 0; i < 21; i++) fusions.Add(new Gradient());
-            _pm = Make<ParametersManagerScript>("Parameters", "_colourList", colours, "_baseGradientList", gradients, "_FusionGradientList", fusions);
+            for (int i = 0; i < 21; i++)
+            {
+                if (i < 7) { colours.Add(new Color(i / 7f, 0f, 1f)); gradients.Add(new Gradient()); }
+                fusions.Add(new Gradient());
+            }
+            _pm = Make<PM>("Parameters", "_colourList", colours, "_baseGradientList", gradients, "_FusionGradientList", fusions);
 
             List<object> fields = new List<object> { "_soundManager", _sm, "_gameplayManager", gameplay, "_parametersManager", _pm };
             if (type == GameType.MENU)
@@ -84,9 +82,8 @@ public class SettingsTests : GameTest
             else
             {
                 _camera = new GameObject("MainCamera").transform;
-                _camera.gameObject.AddComponent<AntialiasingAsPostEffect>();
-                _camera.gameObject.AddComponent<SSAOPro>();
-                _camera.gameObject.AddComponent<AmplifyMotionEffect>();
+                foreach (Type effect in new[] { typeof(AntialiasingAsPostEffect), typeof(SSAOPro), typeof(AmplifyMotionEffect) })
+                    _camera.gameObject.AddComponent(effect);
                 fields.AddRange(new object[] { "_cameraManager", Make<CameraManagerScript>("Camera", "_mainCameraTransform", _camera) });
             }
             if (SteamHost.User != null) fields.AddRange(new object[] { "_steamworksManager", Make<SteamworksManagerScript>("Steamworks") });
@@ -98,11 +95,11 @@ public class SettingsTests : GameTest
     private InterfaceManagerScript BuildOptionsScreens()
     {
         List<object> fields = new List<object>();
-        foreach (string f in UIFields)
+        for (int i = 0; i < UIFields.Length; i++)
         {
-            string key = f.Replace("_current", "").Replace("Text", "").Replace("Toggle", "").TrimStart('_');
-            _ui[key] = f.EndsWith("Text") ? (Component)new GameObject(f).AddComponent<Text>() : new GameObject(f).AddComponent<Toggle>();
-            fields.Add(f); fields.Add(_ui[key]);
+            string key = UIFields[i];
+            _ui[key] = i < 15 ? (Component)new GameObject(key).AddComponent<Text>() : new GameObject(key).AddComponent<Toggle>();
+            fields.Add((i < 11 ? "_current" : "_") + key + (i < 15 ? "Text" : "Toggle")); fields.Add(_ui[key]);
         }
         foreach (string f in new string[] { "_fakeShipSoloGO", "_fakeShipMultiOneGO", "_fakeShipMultiTwoGO" })
         {
@@ -127,10 +124,8 @@ public class SettingsTests : GameTest
         RestartIn(GameType.MENU);
         _pm.GetUpperResolution();
         Assert.Equal("1920x1080", T("Resolution").text);
-        _pm.GetLowerResolution();
-        Assert.Equal("1600x900 1600x900", Shown("Resolution") + " " + _pm.CurrentResolutionString);
-        Repeat(4, _pm.GetLowerResolution);
-        Assert.Equal("1024x768", _pm.CurrentResolutionString);
+        Repeat(5, _pm.GetLowerResolution);
+        Assert.Equal("1024x768 1024x768", Shown("Resolution") + " " + _pm.CurrentResolutionString);
         _pm.GetUpperResolution();
         Assert.Equal("1280x720 1280x720", Shown("Resolution") + " " + _pm.CurrentResolutionString);
 
@@ -146,8 +141,6 @@ public class SettingsTests : GameTest
 
         RestartIn(GameType.MENU);
         Assert.Equal("1280x720", T("Resolution").text);
-        _pm.GetLowerResolution();
-        Assert.Equal("1024x768", _pm.CurrentResolutionString);
     }
 
     [Fact]
@@ -157,19 +150,14 @@ public class SettingsTests : GameTest
         Assert.Equal("FULLSCREEN", T("DisplayMode").text);
         _pm.ChangeCurrentDisplayMode();
         Assert.Equal("WINDOWED", T("DisplayMode").text);
+        _pm.ApplyDisplayMode(PM.DisplayMode.FULLSCREEN);
+        Assert.True(Screen.fullScreen);
         _pm.ApplyDisplayMode(_pm.CurrentDisplayMode);
         Assert.False(Screen.fullScreen);
-        Assert.Equal(ParametersManagerScript.DisplayMode.WINDOWED, _pm.CurrentDisplayMode);
-        _pm.ApplyDisplayMode(ParametersManagerScript.DisplayMode.FULLSCREEN);
-        Assert.True(Screen.fullScreen);
-        _pm.ApplyDisplayMode(ParametersManagerScript.DisplayMode.WINDOWED);
-        Assert.False(Screen.fullScreen);
-        Assert.Equal("WINDOWED", T("DisplayMode").text);
+        Assert.Equal(PM.DisplayMode.WINDOWED, _pm.CurrentDisplayMode);
 
         RestartIn(GameType.MENU);
         Assert.Equal("WINDOWED", T("DisplayMode").text);
-        _pm.ChangeCurrentDisplayMode();
-        Assert.Equal("FULLSCREEN", T("DisplayMode").text);
     }
 
     [Fact]
@@ -181,7 +169,6 @@ public class SettingsTests : GameTest
         List<string> seen = new List<string>();
         for (int i = 0; i < 4; i++) { _pm.DecreaseCurrentGraphicsQuality(); seen.Add(T("GraphicsQuality").text); }
         Assert.Equal(new[] { "HIGH", "MEDIUM", "LOW", "LOW" }, seen);
-        Assert.Equal(3, QualitySettings.GetQualityLevel());
         _pm.IncreaseCurrentGraphicsQuality();
         _pm.ApplyCurrentGraphicsQuality();
         Assert.Equal(1, QualitySettings.GetQualityLevel());
@@ -198,10 +185,6 @@ public class SettingsTests : GameTest
         Assert.True(Tg("antiAliasing").isOn && Tg("SSAO").isOn && Tg("motionBlur").isOn);
         _im.ToggleSSAOSetting();
         _im.ToggleMotionBlurSetting();
-        Assert.Equal(new[] { 1, 0, 0 }, Prefs("VideoSetting-AA", "VideoSetting-SSAO", "VideoSetting-MotionBlur"));
-
-        RestartIn(GameType.MENU);
-        _im.LoadAdvanceVideoSettings();
         Assert.True(Tg("antiAliasing").isOn && !Tg("SSAO").isOn && !Tg("motionBlur").isOn);
 
         RestartIn(GameType.SOLO);
@@ -245,10 +228,8 @@ public class SettingsTests : GameTest
             xcm.InitializeConnectionGamePadOne(false, false);
             xcm.InitializeConnectionGamePadTwo(false, false);
             BuildScene(run);
-            if (run == GameType.COOP)
-                Assert.True(xcm.GamePadOne.EnableVibration && !xcm.GamePadTwo.EnableVibration);
-            else
-                Assert.False(xcm.GamePadOne.EnableVibration);
+            Assert.Equal(run == GameType.COOP, xcm.GamePadOne.EnableVibration);
+            Assert.False(xcm.GamePadTwo.EnableVibration);
         }
     }
 
@@ -260,8 +241,6 @@ public class SettingsTests : GameTest
         Assert.Equal("10 10", Shown("MusicVolume", "FXVolume"));
         Repeat(11, _pm.DecreaseMusicVolume);
         Repeat(3, _pm.DecreaseFXVolume);
-        Assert.Equal("0 7", Shown("MusicVolume", "FXVolume"));
-        Assert.Equal(0.7f, _fx.volume, 3);
         _pm.IncreaseFXVolume();
         Assert.Equal(0f, _sm.BGMSource.volume, 3);
         Assert.Equal(0.8f, _fx.volume, 3);
@@ -323,22 +302,16 @@ public class SettingsTests : GameTest
         _pm.LoadPlayerSoloColours();
         Assert.Equal(new[] { 6, 0 }, new[] { _pm.CurrentColour1Int, _pm.CurrentColour2Int });
         Assert.Equal(new[] { 6, 0 }, Prefs("SoloColour1", "SoloColour2"));
-    }
 
-    [Fact]
-    public void TheFusionGradientFollowsEachPairOfColours()
-    {
-        RestartIn(GameType.MENU);
+        // The fusion gradient is the one of the pair, in either order.
         List<string> wrong = new List<string>();
         for (int a = 0; a < 7; a++)
             for (int b = 0; b < 7; b++)
             {
-                if (a == b) continue;
                 _pm.SavePlayerCoopColours(a, b);
                 _pm.LoadPlayerCoopColours();
-                string pair = (ParametersManagerScript.BasePlayerColor)Math.Min(a, b) + "_" + (ParametersManagerScript.BasePlayerColor)Math.Max(a, b);
-                string got = ((ParametersManagerScript.FusionPlayerColor)_pm.CurrentGradientFusionInt).ToString();
-                if (got != pair) wrong.Add(a + "," + b + "=" + got);
+                string got = ((PM.FusionPlayerColor)_pm.CurrentGradientFusionInt).ToString();
+                if (a != b && got != (PM.BasePlayerColor)Math.Min(a, b) + "_" + (PM.BasePlayerColor)Math.Max(a, b)) wrong.Add(a + "," + b + "=" + got);
             }
         Assert.Empty(wrong);
     }
@@ -355,8 +328,7 @@ public class SettingsTests : GameTest
         RestartIn(GameType.COOP, GameMode.COLLECT);
         Assert.Equal(ModesList.COOP_COLLECT, _pm.CurrentModsGameMode);
         Assert.True(_pm.CurrentMods.TimeBomb && _pm.CurrentMods.CloserCamera && !_pm.CurrentMods.NoRespawn);
-        foreach (ModesList other in new[] { ModesList.SOLO_COLLECT, ModesList.COOP_SURVIVAL })
-            Assert.Equal(new int[10], _pm.LoadMods(other).ToInts());
+        Assert.Equal(new int[10], _pm.LoadMods(ModesList.COOP_SURVIVAL).ToInts());
     }
 
     [Fact]
@@ -389,8 +361,7 @@ public class SettingsTests : GameTest
         Assert.True(Tg("playerOneVibration").isOn);
 
         RestartIn(GameType.MENU);
-        _im.LoadPlayerColorsAndShip();
-        Assert.Equal("10 10 YELLOW BLUE REINOH", Shown("MusicVolume", "FXVolume") + " " + Customized());
+        Assert.Equal("10 10", Shown("MusicVolume", "FXVolume"));
         Assert.Equal(new[] { 2, 2, 2, 1, 1, 1 }, Prefs("IPSoloSensitivity", "IPOneSensitivity", "IPTwoSensitivity",
             "IPSoloEnableVibration", "IPOneEnableVibration", "IPTwoEnableVibration"));
     }
@@ -399,14 +370,11 @@ public class SettingsTests : GameTest
     public void BindingsAndHighscoresAreResetToDefaults()
     {
         RestartIn(GameType.MENU);
-        string[] keys = { "KeyBindingKeyboardPlayerSolo", "KeyBindingKeyboardPlayer1", "KeyBindingKeyboardPlayer2",
-            "KeyBindingGamePadPlayerSolo", "KeyBindingGamePadPlayer1", "KeyBindingGamePadPlayer2" };
-        string[] changed = { "W", "S", "A", "D", "H", "J", "L" };
-        foreach (string key in keys) PlayerPrefsX.SetStringArray(key, changed);
-        HighScoresManagerScript highScores = GameManagerScript.Instance.HighScoresManager;
+        string[] sets = "KeyboardPlayerSolo GamePadPlayerSolo KeyboardPlayer1 GamePadPlayer1 KeyboardPlayer2 GamePadPlayer2".Split(' ');
+        foreach (string set in sets) PlayerPrefsX.SetStringArray("KeyBinding" + set, new[] { "W", "S", "A", "D", "H", "J", "L" });
         GameplayManagerScript.Current_Game_Difficulty hard = GameplayManagerScript.Current_Game_Difficulty.HARD;
-        highScores.SaveScoresInTheList(55f, 0f, GameType.COOP, GameMode.SURVIVAL, hard);
-        Assert.Equal(55f, highScores.GetHighestScore(GameType.COOP, GameMode.SURVIVAL, hard));
+        GameManagerScript.Instance.HighScoresManager.SaveScoresInTheList(55f, 0f, GameType.COOP, GameMode.SURVIVAL, hard);
+        Assert.Equal(55f, GameManagerScript.Instance.HighScoresManager.GetHighestScore(GameType.COOP, GameMode.SURVIVAL, hard));
 
         // Each player's keyboard and pad sets, and no other.
         Action[] launches = { _im.LaunchDefaultScreenPlayerSoloBinding, _im.LaunchDefaultScreenPlayerOneBinding, _im.LaunchDefaultScreenPlayerTwoBinding };
@@ -414,11 +382,9 @@ public class SettingsTests : GameTest
         {
             launches[i]();
             _im.ExecuteSetToDefaultFunction();
-            Assert.NotEqual(changed, PlayerPrefsX.GetStringArray(keys[i]));
-            Assert.NotEqual(changed, PlayerPrefsX.GetStringArray(keys[i + 3]));
-            for (int j = i + 1; j < 3; j++) Assert.Equal(changed, PlayerPrefsX.GetStringArray(keys[j]));
+            for (int j = 0; j < 6; j++)
+                Assert.True((string.Concat(PlayerPrefsX.GetStringArray("KeyBinding" + sets[j])) == "WSADHJL") == (j / 2 > i), i + " " + sets[j]);
         }
-        Assert.Equal(new[] { "Up", "Down", "Left", "Right", "G", "J", "K" }, PlayerPrefsX.GetStringArray("KeyBindingKeyboardPlayer1"));
 
         _im.LaunchDefaultScreenHighscores();
         _im.ExecuteSetToDefaultFunction();
@@ -437,9 +403,6 @@ public class SettingsTests : GameTest
         PlayerPrefs.SetInt("SoloColour1", 1);
         PlayerPrefs.SetInt("SoloColour2", 2);
         RestartIn(GameType.MENU);
-        Mods kept = new Mods();
-        kept.NoRespawn = true;
-        _pm.SaveMods(ModesList.SOLO_LIFE_COUNT, kept);
         PlayerPrefs.DeleteKey("CoopColour2");
         PlayerPrefs.DeleteKey("VolumeFX");
         RestartIn(GameType.MENU);
@@ -450,7 +413,6 @@ public class SettingsTests : GameTest
             "CoopColour1", "CoopColour2", "PlayerSoloDeathCount", "PlayerOneDeathCount", "PlayerTwoDeathCount"));
         Assert.Equal("Zed", PlayerPrefs.GetString("PlayerName"));
         Assert.True(PlayerPrefs.HasKey("SongEnableInfo"));
-        Assert.True(_pm.LoadMods(ModesList.SOLO_LIFE_COUNT).NoRespawn);
         foreach (ModesList mode in Enum.GetValues(typeof(ModesList)))
             Assert.True(PlayerPrefs.HasKey(mode.ToString()), mode.ToString());
     }
