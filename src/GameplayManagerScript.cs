@@ -506,6 +506,12 @@ public class GameplayManagerScript : MonoBehaviour
         {
             _gameManager.ParametersManager.LoadVibrationParams();
             _gameManager.ParametersManager.LoadSensitivityParams();
+
+            // The pause menu's control options were filled while the interface woke, before these loaded.
+            if (_gameManager.InterfaceManager != null)
+            {
+                _gameManager.InterfaceManager.InitializeControlsOptions();
+            }
         }
 
         InitializeShips();
@@ -1344,7 +1350,7 @@ public class GameplayManagerScript : MonoBehaviour
             if (DeathCount.Count > 0)
             {
                 DeathCount[0]++;
-                PlayerPrefs.SetInt("PlayerSoloDeathCount", DeathCount[0]);
+                _gameManager.ParametersManager.SaveSoloDeathCount();
             }
         }
         else if (_currentGameType == Current_Game_Type.COOP && DeathCount.Count > 1)
@@ -1352,13 +1358,12 @@ public class GameplayManagerScript : MonoBehaviour
             if (Ship == _playerCoopOne || Ship == _playerCoopFusion)
             {
                 DeathCount[0]++;
-                PlayerPrefs.SetInt("PlayerOneDeathCount", DeathCount[0]);
             }
             if (Ship == _playerCoopTwo || Ship == _playerCoopFusion)
             {
                 DeathCount[1]++;
-                PlayerPrefs.SetInt("PlayerTwoDeathCount", DeathCount[1]);
             }
+            _gameManager.ParametersManager.SaveCoopDeathCount();
         }
     }
 

@@ -1492,11 +1492,11 @@ public class ParametersManagerScript : MonoBehaviour
         _currentDeathCount.Add(PlayerPrefs.GetInt("PlayerTwoDeathCount"));
     }
 
-    void SaveSoloDeathCount()
+    public void SaveSoloDeathCount()
     {
         PlayerPrefs.SetInt("PlayerSoloDeathCount", _currentDeathCount[0]);
     }
-    void SaveCoopDeathCount()
+    public void SaveCoopDeathCount()
     {
         PlayerPrefs.SetInt("PlayerOneDeathCount", _currentDeathCount[0]);
         PlayerPrefs.SetInt("PlayerTwoDeathCount", _currentDeathCount[1]);

@@ -85,7 +85,7 @@ namespace UnityEngine
         {
             GameObject go = target as GameObject;
             if (go == null && target is Component) go = ((Component)target).gameObject;
-            if (go != null) go.transform.root.gameObject._keepOnLoad = true;
+            if (go != null) go._keepOnLoad = true;
         }
 
         public static Object Instantiate(Object original)
