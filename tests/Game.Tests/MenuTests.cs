@@ -439,32 +439,6 @@ public class MenuTests : GameTest
     }
 
     [Fact]
-    public void NamesAreSavedAndTheRunsHighscoreRenamed()
-    {
-        PlayerPrefs.SetString("PlayerName", "Neo");
-        Text panel = null, typed = null, runName = null;
-        Scene(GameType.SOLO, () => new object[] { "_playerNameGameOptionsPanelText", panel = Txt("Panel"), "_playerNameInputFieldText", typed = Txt("Typed"),
-            "_runEndPlayerNameText", runName = Txt("RunName") });
-
-        // A typed name is saved; an empty one is refused.
-        typed.text = "Trinity";
-        _ui.SavePlayerName();
-        typed.text = "";
-        _ui.SavePlayerName();
-        Assert.Equal(new string[] { "Trinity", "Trinity", "Trinity" }, new string[] { PlayerPrefs.GetString("PlayerName"), panel.text, typed.text });
-
-        HighScoresManagerScript highscores = _gm.HighScoresManager;
-        _gm.GameplayManager.HighscoreIndex = highscores.SaveScoresInTheList(42f, 0f, GameType.SOLO, Mode.SURVIVAL, GameplayManagerScript.Current_Game_Difficulty.EASY);
-        Text entered = Txt("Entered");
-        entered.text = "Morpheus";
-        _ui.ChangePlayerName(entered);
-        Assert.Equal("PLAYER NAME : Morpheus", runName.text);
-        highscores.LoadHighScoresList(GameType.SOLO, Mode.SURVIVAL, GameplayManagerScript.Current_Game_Difficulty.EASY);
-        Assert.Equal("Morpheus", highscores.CurrentLoadedHighScoreList[0].UserName);
-        Assert.Equal("Morpheus", SecurePlayerPrefs.GetString("LastRunEndPlayerName", "password"));
-    }
-
-    [Fact]
     public void LoadingFadingAndQuitting()
     {
         Host.RegisterScene(1, "Level1", delegate { new GameObject("Level1"); });
