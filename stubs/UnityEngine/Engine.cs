@@ -576,7 +576,7 @@ namespace UnityEngine
             map[value] = obj;
             for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!f.IsInitOnly || !f.FieldType.IsValueType)
+                    if ((!f.IsInitOnly || !f.FieldType.IsValueType) && !f.IsNotSerialized)
                         f.SetValue(obj, CloneValue(f.GetValue(value), map));
             return obj;
         }

@@ -123,12 +123,14 @@ namespace UnityEngine.Events
         RuntimeOnly = 2
     }
 
-    // Persistent listeners are those wired in a scene (the host adds them); runtime ones come from AddListener.
+    // Persistent listeners are those wired in a scene (the host adds them); runtime ones come from AddListener
+    // and, as in Unity, are not copied by Instantiate.
     [Serializable]
     public abstract class UnityEventBase
     {
         private System.Collections.Generic.List<Delegate> _persistent = new System.Collections.Generic.List<Delegate>();
         private System.Collections.Generic.List<UnityEventCallState> _states = new System.Collections.Generic.List<UnityEventCallState>();
+        [NonSerialized]
         private System.Collections.Generic.List<Delegate> _runtime = new System.Collections.Generic.List<Delegate>();
 
         public int GetPersistentEventCount()
