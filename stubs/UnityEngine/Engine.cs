@@ -466,34 +466,19 @@ namespace UnityEngine
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             Component comp = original as Component;
             GameObject source = comp != null ? comp.gameObject : original as GameObject;
-            if (source == null)
-            {
-                Object copy = (Object)CloneValue(original, new Dictionary<object, object>());
-                return copy;
-            }
+            if (source == null) return (Object)CloneValue(original, new Dictionary<object, object>());
             Dictionary<object, object> map = new Dictionary<object, object>();
-            _deferDepth++;
-            GameObject clone;
-            try
+            GameObject clone = null;
+            // The clone's components are woken once all of it is made, as after a scene load.
+            Build(delegate
             {
                 clone = CloneHierarchy(source, map);
                 foreach (KeyValuePair<object, object> pair in new List<KeyValuePair<object, object>>(map))
                     if (pair.Key is Component && !(pair.Key is Transform)) CopyFields(pair.Key, pair.Value, map);
                 clone.name = source.name + "(Clone)";
-                clone.transform.SetParent(null, false);
                 clone.transform._localPosition = position.HasValue ? position.Value : source.transform.position;
                 clone.transform._localRotation = rotation.HasValue ? rotation.Value : source.transform.rotation;
-            }
-            finally
-            {
-                _deferDepth--;
-            }
-            if (_deferDepth == 0)
-            {
-                List<Component> woken = new List<Component>(_pending);
-                _pending.Clear();
-                foreach (Component c in woken) Wake(c);
-            }
+            });
             return comp != null ? (Object)map[comp] : clone;
         }
 
