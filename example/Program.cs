@@ -30,6 +30,7 @@ public static class Program
         string scene = null;
         GameObject selected = null;
         Dictionary<Text, string> shown = new Dictionary<Text, string>();
+        Dictionary<Animator, int> shownTriggers = new Dictionary<Animator, int>();
         string line;
         while (!Host.QuitRequested && (line = Console.ReadLine()) != null)
         {
@@ -53,6 +54,15 @@ public static class Program
             if (nowSelected != selected && nowSelected != null)
                 Console.WriteLine("[screen] selected: " + nowSelected.name);
             selected = nowSelected;
+            // The screen's animations: each trigger an animator is given.
+            foreach (Animator animator in UnityEngine.Object.FindObjectsOfType<Animator>())
+            {
+                int count;
+                shownTriggers.TryGetValue(animator, out count);
+                for (int i = count; i < animator.Triggers.Count; i++)
+                    Console.WriteLine("[screen] " + animator.name + ": " + animator.Triggers[i]);
+                shownTriggers[animator] = animator.Triggers.Count;
+            }
             // The screen: every visible text, printed when it changes.
             foreach (Text text in UnityEngine.Object.FindObjectsOfType<Text>())
             {

@@ -1,9 +1,10 @@
 // The first scenes of the build, made in code from the game's own scripts: the intro (build index 0), the tutorial
-// choice scene and the main menu (build index 1). Each holds only the objects its scripts look up on the way in;
-// there is no art, and a placeholder clip stands where a field needs one.
+// choice scene, the two tutorials it offers and the main menu (build index 1). Each holds only the objects its
+// scripts look up on the way in; there is no art, and a placeholder clip stands where a field needs one.
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using STEP = TutorialWorkShopScript.TutorialWSStep;
 
 public static class Scenes
 {
@@ -15,6 +16,8 @@ public static class Scenes
         Host.RegisterScene(1, "Main_Menu", BuildMainMenu);
         // Loaded by name only; its build index is not read by any script.
         Host.RegisterScene(25, TutorialSelectScene, BuildTutorialSelect);
+        Host.RegisterScene(26, "Solo_Tuto", BuildSoloTutorial);
+        Host.RegisterScene(27, "Coop_Tuto", BuildCoopTutorial);
     }
 
     #region Intro
@@ -52,6 +55,69 @@ public static class Scenes
 
         // The first selected object, as the input module selects it when the scene starts.
         events.SetSelectedGameObject(solo.gameObject);
+    }
+    #endregion
+
+    #region Tutorials
+    // The basics tutorials, each a course of trigger volumes up the band (the ships start at height 0, the band
+    // scrolls up): the opening, then the move and dash step. Their end shows the workshop that the tutorial manager
+    // places at the top of the band: in solo, the three shields, each after the volume that gives the ship its
+    // colour, then the colour step; in coop, the fusion step, a wall that player two alone cannot pass, then the
+    // life step. Then the tutorial hands over to a survival run, whose workshops each hold an obstacle.
+    static void BuildSoloTutorial()
+    {
+        TutorialScene s = new TutorialScene().MakeTutorial(GameplayManagerScript.Current_Game_Type.SOLO);
+        s.Volume(STEP.Step0_Opening_Solo, 2f);
+        s.Volume(STEP.Step1_Move_Dash_Solo, 20f);
+        Transform ws = s.ShieldsWS.transform;
+        s.Volume(STEP.Step3_ForceShieldColour1, 2f, ws);
+        Shield(PlayerShipControlScript.Player_Color.COLOUR1, 4f, ws);
+        s.Volume(STEP.Step4_ForceShieldColour2, 8f, ws);
+        Shield(PlayerShipControlScript.Player_Color.COLOUR2, 10f, ws);
+        s.Volume(STEP.Step5_ForceShieldColourFusion, 14f, ws);
+        Shield(PlayerShipControlScript.Player_Color.COLOUR_FUSION, 16f, ws);
+        s.Volume(STEP.Step6_ChangeColour, 20f, ws);
+        Obstacles(s);
+    }
+
+    static void BuildCoopTutorial()
+    {
+        TutorialScene s = new TutorialScene().MakeTutorial(GameplayManagerScript.Current_Game_Type.COOP);
+        s.Volume(STEP.Step0_Opening_Coop, 2f);
+        s.Volume(STEP.Step1_Move_Dash_Coop, 20f);
+        Transform ws = s.ShieldsWS.transform;
+        s.Volume(STEP.Step2_Fusion, 2f, ws);
+        Obstacle(ws, 20f, 30f);
+        s.Volume(STEP.Step3_Life, 26f, ws);
+        Obstacles(s);
+    }
+
+    // A force shield across the band at the given height in the workshop.
+    static void Shield(PlayerShipControlScript.Player_Color colour, float y, Transform ws)
+    {
+        GameObject shield = Child<BoxCollider>(ws.gameObject, "ForceShield").gameObject;
+        shield.transform.localPosition = new Vector3(0f, y, 0f);
+        shield.GetComponent<BoxCollider>().size = new Vector3(30f, 0.2f, 1f);
+        ForceShieldScript script = shield.AddComponent<ForceShieldScript>();
+        script.ForceShieldColour = colour;
+        script.EmitterLeft = Child<MeshRenderer>(shield, "EmitterLeft").gameObject;
+        script.EmitterRight = Child<MeshRenderer>(shield, "EmitterRight").gameObject;
+        script.PPScript = Child<ParticlePlayground.PlaygroundParticlesC>(shield, "Particle");
+    }
+
+    // A block tagged "Obstacle" of the given width at the centre of the band, at the given height in the workshop.
+    static void Obstacle(Transform ws, float y, float width)
+    {
+        BoxCollider block = Child<BoxCollider>(ws.gameObject, "Obstacle");
+        block.tag = "Obstacle";
+        block.transform.localPosition = new Vector3(0f, y, 0f);
+        block.size = new Vector3(width, 1f, 1f);
+    }
+
+    // Each workshop of the survival run: a block in the middle, halfway up.
+    static void Obstacles(TutorialScene s)
+    {
+        foreach (WorkShopScript ws in s.Workshops) Obstacle(ws.transform, 10f, 6f);
     }
     #endregion
 

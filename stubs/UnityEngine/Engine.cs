@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: the player loop (lifecycle messages, coroutines, Invoke, deferred
-// Destroy, Instantiate's cloning and scene loads) that the host drives frame by frame.
+// Destroy, Instantiate's cloning, scene loads and trigger contacts) that the host drives frame by frame.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -15,6 +15,7 @@ namespace UnityEngine
         private static readonly List<InvokeEntry> _invokes = new List<InvokeEntry>();
         private static readonly List<KeyValuePair<Object, float>> _destroyQueue = new List<KeyValuePair<Object, float>>();
         private static readonly Dictionary<string, MethodInfo> _methods = new Dictionary<string, MethodInfo>();
+        private static HashSet<KeyValuePair<Collider, Collider>> _contacts = new HashSet<KeyValuePair<Collider, Collider>>();
         private static int _seq;
         internal static int _deferDepth;
 
@@ -39,6 +40,7 @@ namespace UnityEngine
             _coroutines.Clear();
             _invokes.Clear();
             _destroyQueue.Clear();
+            _contacts.Clear();
             _deferDepth = 0;
         }
 
@@ -443,6 +445,7 @@ namespace UnityEngine
                 CallMessage(mb, "Start", null, false);
             }
             Broadcast(behaviours, "FixedUpdate");
+            RaiseTriggers();
             Broadcast(behaviours, "Update");
             ResumeCoroutines(false);
             RunInvokes();
@@ -455,6 +458,64 @@ namespace UnityEngine
                 DestroyNow(d.Key);
             }
             SceneLoader.EndOfFrame();
+        }
+
+        #endregion
+
+        #region Triggers
+
+        // The physics step, triggers only: two active colliders that come to overlap raise OnTriggerEnter on the
+        // scripts of both objects, then OnTriggerStay each step while they still overlap.
+        private static void RaiseTriggers()
+        {
+            List<Collider> colliders = new List<Collider>();
+            foreach (Object o in _objects)
+            {
+                Collider c = o as Collider;
+                if (c != null && c.enabled && c.gameObject.activeInHierarchy) colliders.Add(c);
+            }
+            HashSet<KeyValuePair<Collider, Collider>> now = new HashSet<KeyValuePair<Collider, Collider>>();
+            for (int i = 0; i < colliders.Count; i++)
+            {
+                for (int j = i + 1; j < colliders.Count; j++)
+                {
+                    Collider a = colliders[i], b = colliders[j];
+                    if (a.gameObject == b.gameObject || !a.gameObject.activeInHierarchy || !b.gameObject.activeInHierarchy || !Overlap(a, b)) continue;
+                    KeyValuePair<Collider, Collider> pair = new KeyValuePair<Collider, Collider>(a, b);
+                    string message = _contacts.Contains(pair) ? "OnTriggerStay" : "OnTriggerEnter";
+                    now.Add(pair);
+                    SendTrigger(a, message, b);
+                    SendTrigger(b, message, a);
+                }
+            }
+            _contacts = now;
+        }
+
+        private static void SendTrigger(Collider target, string message, Collider other)
+        {
+            foreach (Component c in target.gameObject._components.ToArray())
+                if (c is MonoBehaviour && !c._destroyed && c.gameObject.activeInHierarchy) CallMessage(c, message, other, true);
+        }
+
+        private static bool Overlap(Collider a, Collider b)
+        {
+            Vector3 ca, ea, cb, eb;
+            WorldBox(a, out ca, out ea);
+            WorldBox(b, out cb, out eb);
+            return Mathf.Abs(ca.x - cb.x) < ea.x + eb.x && Mathf.Abs(ca.y - cb.y) < ea.y + eb.y && Mathf.Abs(ca.z - cb.z) < ea.z + eb.z;
+        }
+
+        // The collider's box in the world from its object's position and scale and its size or radius (rotation aside).
+        private static void WorldBox(Collider c, out Vector3 centre, out Vector3 extents)
+        {
+            Vector3 scale = c.transform.lossyScale;
+            scale = new Vector3(Mathf.Abs(scale.x), Mathf.Abs(scale.y), Mathf.Abs(scale.z));
+            BoxCollider box = c as BoxCollider;
+            SphereCollider sphere = c as SphereCollider;
+            centre = box != null ? c.transform.TransformPoint(box.center) : c.transform.position;
+            if (box != null) extents = Vector3.Scale(box.size, scale) * 0.5f;
+            else if (sphere != null) extents = Vector3.one * (sphere.radius * Mathf.Max(scale.x, Mathf.Max(scale.y, scale.z)));
+            else extents = scale * 0.5f;
         }
 
         #endregion

@@ -45,6 +45,23 @@ public abstract class GameTest : IDisposable
         return Add<T>(new GameObject(name), fields);
     }
 
+    // How many pooled particles of a folder are playing.
+    protected static int Playing(Transform folder)
+    {
+        int n = 0;
+        for (int i = 0; i < folder.childCount; i++) if (folder.GetChild(i).gameObject.activeSelf) n++;
+        return n;
+    }
+
+    // An obstacle tagged "Obstacle" touches the ship, then goes.
+    protected static void Hit(PlayerShipControlScript ship)
+    {
+        GameObject wall = new GameObject("Wall");
+        wall.tag = "Obstacle";
+        ship.SendMessage("OnTriggerEnter", wall.AddComponent<BoxCollider>());
+        UnityEngine.Object.DestroyImmediate(wall);
+    }
+
     public void Dispose()
     {
         Host.Reset(null);

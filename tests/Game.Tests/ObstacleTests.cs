@@ -45,7 +45,7 @@ public class ObstacleTests : GameTest
         Assert.Empty(Host.Exceptions);
         Assert.Equal(1, dashes);
         Assert.Equal(PlayerShipControlScript.Dash_Direction.LEFT, ship.DashDirection);
-        Assert.Equal(1, RunScene.Playing(s.DashParticles));
+        Assert.Equal(1, Playing(s.DashParticles));
         Assert.True(XInputDotNetPure.GamePad.GetVibration(XInputDotNetPure.PlayerIndex.One)[0] > 0f);
         Host.Release();
         Host.Seconds(0.3f);
@@ -56,7 +56,7 @@ public class ObstacleTests : GameTest
         Host.Tap(KeyCode.C);
         Assert.Equal(PlayerShipControlScript.Player_Color.COLOUR2, ship.CurrentPlayerColor);
         Assert.Equal(s.GM.ParametersManager.CurrentColour2, ship.GetComponent<Renderer>().material.GetColor("_GlowColor"));
-        Assert.Equal(1, RunScene.Playing(s.ColourParticles));
+        Assert.Equal(1, Playing(s.ColourParticles));
         Host.Tap(KeyCode.C);
         Assert.Equal(PlayerShipControlScript.Player_Color.COLOUR1, ship.CurrentPlayerColor);
 
@@ -74,12 +74,12 @@ public class ObstacleTests : GameTest
         RunScene s = RunScene.Build(SOLO, LIFE_COUNT, 3);
         Host.Frames(15);
         s.Solo.CanDie = false;
-        RunScene.Hit(s.Solo);
+        Hit(s.Solo);
         Assert.False(s.Solo.IsDead);
         s.Solo.CanDie = true;
 
         // A life goes with its HUD mark; the ship comes back in the band while lives remain.
-        RunScene.Hit(s.Solo);
+        Hit(s.Solo);
         Assert.Equal(2, s.Gameplay.CurrentLifeCount);
         Assert.False(s.LifeMarks[2].IsActive);
         Assert.True(s.LifeMarks[1].IsActive);
@@ -87,9 +87,9 @@ public class ObstacleTests : GameTest
         Assert.False(s.Solo.IsDead);
         Assert.True(s.Solo.gameObject.activeSelf);
         Assert.InRange(s.Solo.GetPosition.y, s.LimitDown.position.y, s.LimitUp.position.y);
-        RunScene.Hit(s.Solo);
+        Hit(s.Solo);
         Host.Seconds(1.1f);
-        RunScene.Hit(s.Solo);
+        Hit(s.Solo);
         Assert.True(s.Gameplay.GameIsOver);
         Assert.Equal(3, PlayerPrefs.GetInt("PlayerSoloDeathCount"));
 
@@ -98,7 +98,7 @@ public class ObstacleTests : GameTest
         RunScene c = RunScene.Build(COOP, SURVIVAL, 3);
         Host.Frames(15);
         Vector3 fell = c.One.GetPosition;
-        RunScene.Hit(c.One);
+        Hit(c.One);
         Assert.True(c.LifeItem.IsActive);
         Assert.Equal(fell, c.LifeItem.transform.position);
         c.LifeItem.SendMessage("OnTriggerEnter", c.Two.GetComponent<Collider>());
@@ -108,10 +108,10 @@ public class ObstacleTests : GameTest
 
         // With NoRespawn no item comes; the run goes on until the partner falls too.
         c.GM.ParametersManager.CurrentMods.NoRespawn = true;
-        RunScene.Hit(c.Two);
+        Hit(c.Two);
         Assert.False(c.LifeItem.IsActive);
         Assert.False(c.Gameplay.GameIsOver);
-        RunScene.Hit(c.One);
+        Hit(c.One);
         Assert.True(c.Gameplay.GameIsOver);
         Assert.Equal(2, PlayerPrefs.GetInt("PlayerOneDeathCount"));
         Assert.Equal(1, PlayerPrefs.GetInt("PlayerTwoDeathCount"));
@@ -169,7 +169,7 @@ public class ObstacleTests : GameTest
         Assert.True(s.Fusion.gameObject.activeSelf);
         Assert.False(s.One.gameObject.activeSelf);
         Assert.Equal(middle.x, s.Fusion.GetPosition.x, 3);
-        Assert.Equal(1, RunScene.Playing(s.FusionParticles));
+        Assert.Equal(1, Playing(s.FusionParticles));
 
         // The fused ship takes the fusion orbs, for 3 points.
         WorkShopScript ws = s.Workshops.Find(w => w.gameObject.activeSelf);

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 using STEP = TutorialWorkShopScript.TutorialWSStep;
 
@@ -14,31 +15,23 @@ public class TutorialTests : GameTest
     private Animator _panels;
     private GameObject _shields;
     private RuntimeAnimatorController _tutorialCamera;
-    private readonly List<TutorialWorkShopScript> _volumes = new List<TutorialWorkShopScript>();
+    private List<TutorialWorkShopScript> _volumes;
 
-    // A tutorial scene: a run scene in TUTORIAL mode whose workshop manager waits switched off,
-    // with the tutorial manager (its panels, centre mark and force-shield workshop), the key
-    // binding manager and one trigger volume per step asked.
+    // The example's tutorial scene, with one trigger volume per step asked, out of the ships' way:
+    // the tests enter them by hand.
     private RunScene Tutorial(GameplayManagerScript.Current_Game_Type type, params STEP[] steps)
     {
-        RunScene s = new RunScene();
-        _volumes.Clear();
+        TutorialScene s = new TutorialScene();
         Host.Build(() =>
         {
-            s.Make(type, GameplayManagerScript.Current_Game_Mode.TUTORIAL, 3);
-            s.WSM.gameObject.SetActive(false);
-            _shields = new GameObject("ForceShieldsWS");
-            _shields.SetActive(false);
-            GameObject center = new GameObject("Center");
-            center.transform.SetParent(s.LimitUp.parent);
-            center.transform.position = new Vector3(0f, -4f, 0f);
-            _tutorial = Make<TutorialManagerScript>("TutorialManager", "_tutorialUIAnimator", _panels = Make<Animator>("TutorialUI"),
-                "_mainCameraAnimationController", _tutorialCamera = new RuntimeAnimatorController(), "_centerPosition", center.transform,
-                "_soloForceShieldsWS", _shields.transform);
-            Host.SetField(s.GM, "_tutorialManager", _tutorial);
-            Host.SetField(s.GM, "_keyBindingManager", Make<KeyBindingManagerScript>("KeyBindingManager"));
-            foreach (STEP step in steps) _volumes.Add(Make<TutorialWorkShopScript>("TutorialWS", "_currentStep", step));
+            s.MakeTutorial(type);
+            foreach (STEP step in steps) s.Volume(step, -1000f);
         });
+        _tutorial = s.Tutorial;
+        _panels = s.Panels;
+        _shields = s.ShieldsWS;
+        _tutorialCamera = s.TutorialCamera;
+        _volumes = s.Volumes;
         Host.Frames(2);
         return s;
     }
@@ -100,7 +93,7 @@ public class TutorialTests : GameTest
         Assert.False(SecurePlayerPrefs.HasKey("HaveLaunchedCoopBasicsTutorial"));
         // The tutorial teaches the default keys.
         Assert.Equal("Z", PlayerPrefsX.GetStringArray("KeyBindingKeyboardPlayerSolo")[0]);
-        RunScene.Hit(s.Solo);
+        Hit(s.Solo);
         Assert.False(s.Solo.IsDead);
         Assert.True(s.Solo.gameObject.activeSelf);
 
@@ -109,7 +102,7 @@ public class TutorialTests : GameTest
         s = Tutorial(COOP);
         Assert.True(SecurePlayerPrefs.HasKey("HaveLaunchedSoloBasicsTutorial"));
         Assert.Equal("Yes", SecurePlayerPrefs.GetString("HaveLaunchedCoopBasicsTutorial", "password"));
-        RunScene.Hit(s.One);
+        Hit(s.One);
         Assert.True(s.One.IsDead);
         Host.Seconds(3f);
         Assert.False(s.Gameplay.GameIsOver);
@@ -296,7 +289,7 @@ public class TutorialTests : GameTest
         Assert.Equal(PlayerShipControlScript.Player_Color.COLOUR1, s.Solo.CurrentPlayerColor);
         Tap(KeyCode.K);
         Assert.Equal(PlayerShipControlScript.Player_Color.COLOUR_FUSION, s.Solo.CurrentPlayerColor);
-        RunScene.Hit(s.Solo);
+        Hit(s.Solo);
         Assert.True(s.Gameplay.GameIsOver);
         Assert.Equal(1, s.Gameplay.TotalBonusAdded);
         Assert.Empty(Host.Exceptions);
@@ -348,8 +341,8 @@ public class TutorialTests : GameTest
         Assert.Contains("HideFusionTutorial5", _panels.Triggers);
 
         // Life: only player two can fall now; player one takes the life item to bring it back.
-        RunScene.Hit(s.One);
-        RunScene.Hit(s.Two);
+        Hit(s.One);
+        Hit(s.Two);
         Assert.False(s.One.IsDead);
         Assert.True(s.Two.IsDead);
         Enter(_volumes[2], s.One);
@@ -375,11 +368,56 @@ public class TutorialTests : GameTest
         Host.Seconds(0.1f);
         Host.Release();
         Assert.True(s.One.GetPosition.x < x - 0.5f);
-        RunScene.Hit(s.One);
+        Hit(s.One);
         Assert.True(s.One.IsDead);
         Assert.False(s.Gameplay.GameIsOver);
-        RunScene.Hit(s.Two);
+        Hit(s.Two);
         Assert.True(s.Gameplay.GameIsOver);
+        Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
+    public void TheSoloTutorialPlaysFromTheChoiceToTheRunsEndAndBackToTheMenu()
+    {
+        // The example's scenes, the ship meeting the volumes, shields and obstacles as the band scrolls.
+        Scenes.RegisterAll();
+        Application.LoadLevel(Scenes.TutorialSelectScene);
+        Host.Frames(2);
+        Host.Tap(KeyCode.Return);
+        Host.Seconds(10f);
+        Assert.Equal("Solo_Tuto", Application.loadedLevelName);
+        _panels = Object.FindObjectOfType<TutorialManagerScript>()._tutorialUIAnimator;
+        GameplayManagerScript gameplay = GameManagerScript.Instance.GameplayManager;
+
+        Assert.True(WaitFor("ShowMoveTutorial", 3f));
+        Host.Press(KeyCode.Z);
+        Host.Frames(5);
+        Host.Release();
+        Assert.True(WaitFor("ShowDashTutorial", 3f));
+        for (int i = 0; i < 3; i++) Tap(KeyCode.G);
+        // The shields' workshop: the last volume before the colour step gives the fusion colour.
+        Assert.True(WaitFor("ShowChangeColorTutorial1", 12f));
+        Assert.Equal(PlayerShipControlScript.Player_Color.COLOUR_FUSION, gameplay.PlayerSolo.CurrentPlayerColor);
+        foreach (KeyCode key in new KeyCode[] { KeyCode.J, KeyCode.J, KeyCode.J, KeyCode.K, KeyCode.K }) Tap(key);
+        Assert.True(WaitFor("ShowEnd", 2f));
+        Host.Tap(KeyCode.Return);
+
+        // The survival run: the ship left in the middle runs into the first workshop's block.
+        Host.Seconds(6f);
+        Assert.Equal(GameplayManagerScript.Current_Game_Mode.SURVIVAL, gameplay.CurrentGameMode);
+        Assert.False(gameplay.GameIsOver);
+        for (int i = 0; i < 600 && !gameplay.GameIsOver; i++) Host.Frame();
+        Assert.True(gameplay.PlayerSolo.IsDead);
+        Host.Seconds(4f);
+        Assert.Equal(gameplay.CurrentTime.ToString("F2") + " Sec", GameObject.Find("Score").GetComponent<Text>().text);
+
+        // The mods notice, then the title screen button under Retry.
+        Host.Tap(KeyCode.Return);
+        Host.Seconds(0.5f);
+        Tap(KeyCode.DownArrow);
+        Host.Tap(KeyCode.Return);
+        Host.Seconds(6.5f);
+        Assert.Equal("Main_Menu", Application.loadedLevelName);
         Assert.Empty(Host.Exceptions);
     }
 }
