@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System;
 using System.Collections.Generic;
+using XInputDotNetPure;
 
 [Serializable]
 public class ParametersManagerScript : MonoBehaviour
@@ -270,6 +271,8 @@ public class ParametersManagerScript : MonoBehaviour
         else if (GameManager.GameplayManager.CurrentGameType != GameplayManagerScript.Current_Game_Type.INTRO)
         {
             _XCM = Xbox360ControllerManagerScript.Instance;
+            //A pad plugged in later gets the saved vibration of its player
+            _XCM.OnConnection += ApplyVibrationParamsOnConnection;
             _currentResolution = Screen.currentResolution;
 
             GetDisplayMode();
@@ -283,6 +286,11 @@ public class ParametersManagerScript : MonoBehaviour
                 SetResolutionToMenu();
                 SetDisplayModeToMenu();
                 SetGraphicsQualityToMenu();
+
+                //The controls options show and step from the saved values
+                LoadSensitivityParams();
+                LoadVibrationParams();
+                _gameManager.InterfaceManager.InitializeControlsOptions();
             }
 
             LoadVolumes();
@@ -345,6 +353,14 @@ public class ParametersManagerScript : MonoBehaviour
     {
         
     }
+    void OnDestroy()
+    {
+        //The controller manager is kept across scene loads, this scene's parameters are not
+        if (_XCM != null)
+        {
+            _XCM.OnConnection -= ApplyVibrationParamsOnConnection;
+        }
+    }
     #endregion
     #region VibrationParams
     #region SoloParams
@@ -392,42 +408,44 @@ public class ParametersManagerScript : MonoBehaviour
     #endregion
     #region SoloCoopParams
     /// <summary>
-    /// Loads the saved params of vibration
+    /// Loads the saved params of vibration of the three players
     /// </summary>
     public void LoadVibrationParams()
     {
+        if (PlayerPrefs.HasKey("IPSoloEnableVibration"))
+        {
+            _enabledVibrationPlayerSolo = PlayerPrefs.GetInt("IPSoloEnableVibration") == 1 ? true : false;
+        }
+        else
+        {
+            InitializeVibrationParamsPSolo();
+        }
+        if (PlayerPrefs.HasKey("IPOneEnableVibration"))
+        {
+            _enabledVibrationPlayerOne = PlayerPrefs.GetInt("IPOneEnableVibration") == 1 ? true : false;
+        }
+        else
+        {
+            InitializeVibrationParamsPOne();
+        }
+        if (PlayerPrefs.HasKey("IPTwoEnableVibration"))
+        {
+            _enabledVibrationPlayerTwo = PlayerPrefs.GetInt("IPTwoEnableVibration") == 1 ? true : false;
+        }
+        else
+        {
+            InitializeVibrationParamsPTwo();
+        }
+
+        //The pads of a run get the setting of their player
         if (_gameManager.GameplayManager.CurrentGameType == GameplayManagerScript.Current_Game_Type.SOLO)
         {
-            if (PlayerPrefs.HasKey("IPSoloEnableVibration"))
-            {
-                _enabledVibrationPlayerSolo = PlayerPrefs.GetInt("IPSoloEnableVibration") == 1 ? true : false;
-            }
-            else
-            {
-                InitializeVibrationParamsPSolo();
-            }
             if (_XCM.GamePadOne !=null){
             _XCM.GamePadOne.EnableVibration = _enabledVibrationPlayerSolo;
             }
         }
         else if(_gameManager.GameplayManager.CurrentGameType == GameplayManagerScript.Current_Game_Type.COOP)
         {
-            if (PlayerPrefs.HasKey("IPOneEnableVibration"))
-            {
-                _enabledVibrationPlayerOne = PlayerPrefs.GetInt("IPOneEnableVibration") == 1 ? true : false;
-            }
-            else
-            {
-                InitializeVibrationParamsPOne();
-            }
-            if (PlayerPrefs.HasKey("IPTwoEnableVibration"))
-            {
-                _enabledVibrationPlayerTwo = PlayerPrefs.GetInt("IPTwoEnableVibration") == 1 ? true : false;
-            }
-            else
-            {
-                InitializeVibrationParamsPTwo();
-            }
             if (_XCM.GamePadOne != null)
             {
                 _XCM.GamePadOne.EnableVibration = _enabledVibrationPlayerOne;
@@ -437,6 +455,10 @@ public class ParametersManagerScript : MonoBehaviour
                 _XCM.GamePadTwo.EnableVibration = _enabledVibrationPlayerTwo;
             }
         }
+    }
+    void ApplyVibrationParamsOnConnection(PlayerIndex Index)
+    {
+        LoadVibrationParams();
     }
     #endregion
     #endregion

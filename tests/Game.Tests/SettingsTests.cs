@@ -234,6 +234,37 @@ public class SettingsTests : GameTest
     }
 
     [Fact]
+    public void TheMenuShowsTheSavedControlsAndStepsFromThem()
+    {
+        PlayerPrefs.SetInt("IPSoloSensitivity", 3);
+        PlayerPrefs.SetInt("IPOneSensitivity", 0);
+        PlayerPrefs.SetInt("IPTwoSensitivity", 8);
+        PlayerPrefs.SetInt("IPOneEnableVibration", 0);
+        RestartIn(GameType.MENU);
+        Assert.Equal("3 0 8", Shown("SensitivityPlayerSolo", "SensitivityPlayerOne", "SensitivityPlayerTwo"));
+        Assert.True(Tg("playerSoloVibration").isOn && !Tg("playerOneVibration").isOn && Tg("playerTwoVibration").isOn);
+        _pm.IncreaseSensitivityPSolo();
+        _im.TogglePlayerOneVibration();
+        _im.TogglePlayerTwoVibration();
+        Assert.Equal(new[] { 4, 1, 0 }, Prefs("IPSoloSensitivity", "IPOneEnableVibration", "IPTwoEnableVibration"));
+    }
+
+    [Fact]
+    public void APadPluggedInDuringARunGetsItsPlayersSavedVibration()
+    {
+        PlayerPrefs.SetInt("IPOneEnableVibration", 0);
+        RestartIn(GameType.COOP);
+        GamePad.Connect(PlayerIndex.One);
+        GamePad.Connect(PlayerIndex.Two);
+        Host.Frame();
+        Xbox360ControllerManagerScript.Instance.GamePadOne.Vibrate(0.5f, 0.4f, 0.6f);
+        Xbox360ControllerManagerScript.Instance.GamePadTwo.Vibrate(0.5f, 0.4f, 0.6f);
+        Host.Frame();
+        Assert.Equal(new float[] { 0f, 0f }, GamePad.GetVibration(PlayerIndex.One));
+        Assert.Equal(new float[] { 0.4f, 0.6f }, GamePad.GetVibration(PlayerIndex.Two));
+    }
+
+    [Fact]
     public void VolumesStayWithinZeroToTenAreShownSavedAndApplied()
     {
         RestartIn(GameType.MENU);
