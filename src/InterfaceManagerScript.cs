@@ -684,6 +684,14 @@ public class InterfaceManagerScript : MonoBehaviour
         _XCM.OnConnection += new Xbox360ControllerManagerScript.GamePadConnectionDelegate(ShowGamePadConnectionHint);
         _XCM.OnDisconnection += new Xbox360ControllerManagerScript.GamePadConnectionDelegate(ShowGamePadDisconnectionHint);
     }
+    /// <summary>
+    /// The controller manager is kept across scene loads: the gamepad hints of this scene's interface leave it with this one.
+    /// </summary>
+    void OnDestroy()
+    {
+        _XCM.OnConnection -= new Xbox360ControllerManagerScript.GamePadConnectionDelegate(ShowGamePadConnectionHint);
+        _XCM.OnDisconnection -= new Xbox360ControllerManagerScript.GamePadConnectionDelegate(ShowGamePadDisconnectionHint);
+    }
     public void LoadCurrentDisplayMode()
     {
         // Null when the scene has no options panel.

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.UI;
 using XInputDotNetPure;
 using Xunit;
 
@@ -84,6 +85,25 @@ public class InputAndSavedDataTests : GameTest
         Host.Frames(3);
         Assert.False(hints.GetBool("GamePadIsConnected"));
         Assert.Equal(new List<string> { "on One True", "off One False" }, events);
+    }
+
+    [Fact]
+    public void PadHintsShowAfterSceneLoads()
+    {
+        Scenes.RegisterAll();
+        for (int i = 0; i < 3; i++)
+        {
+            Application.LoadLevel(1);
+            Host.Frames(2);
+        }
+        Text hint = (Text)Host.GetField(GameObject.Find("InterfaceManager").GetComponent<InterfaceManagerScript>(), "_gamePadConnectionHintText");
+        GamePad.Connect(PlayerIndex.One);
+        Host.Frame();
+        string connected = hint.text;
+        GamePad.Disconnect(PlayerIndex.One);
+        Host.Frames(3);
+        Assert.Equal(new[] { "GAMEPAD ONE CONNECTED", "GAMEPAD ONE DISCONNECTED" }, new[] { connected, hint.text });
+        Assert.Empty(Host.Exceptions);
     }
 
     [Fact]
