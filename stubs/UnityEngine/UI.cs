@@ -302,8 +302,20 @@ namespace UnityEngine.UI
             get { return GetComponent<Animator>(); }
         }
 
+        // As Unity's: a CanvasGroup that is not interactable, on this object or a parent, turns it off; a group
+        // that ignores parent groups ends the search upward.
         public virtual bool IsInteractable()
         {
+            for (Transform t = transform; t != null; t = t.parent)
+            {
+                bool ignoreParents = false;
+                foreach (CanvasGroup group in t.GetComponents<CanvasGroup>())
+                {
+                    if (!group.interactable) return false;
+                    if (group.ignoreParentGroups) ignoreParents = true;
+                }
+                if (ignoreParents) break;
+            }
             return _interactable;
         }
 

@@ -472,12 +472,16 @@ public class MenuTests : GameTest
         Host.Seconds(1f);
         Assert.True(Host.QuitRequested);
 
-        // A load shows the sign and locks the menus; a second load is refused; the scene comes 6 s later.
+        // A load shows the sign and locks the menus (a button under them does not fire); a second load is refused; the scene comes 6 s later.
+        Button options = Btn("Options");
+        options.transform.SetParent(_ui.MenuRootCanvas.transform);
         _gm.DisplayLoadScreenAndLoadLevel(1);
         _gm.DisplayLoadScreenAndLoadLevel(2);
         Assert.True(sign.gameObject.activeSelf);
         Assert.Equal("Show", sign.LastTrigger);
         Assert.False(_ui.MenuRootCanvas.interactable);
+        options.OnPointerClick(new PointerEventData(EventSystem.current));
+        Assert.Empty(_pressed);
         Assert.True(_gm.IsReloading);
         _ui.HideLoadScreen();
         Assert.Equal("Reduce", sign.LastTrigger);
