@@ -84,6 +84,11 @@ public static class Scenes
         Host.SetField(ui, "_gamePadConnectionHintAnimator", Child<Animator>(hint, "HintAnimator"));
         Host.SetField(ui, "_gamePadConnectionHintText", Child<Text>(hint, "GamePadConnectionHintText"));
         hint.SetActive(false);
+
+        // The highscores screen, closed; signed in, the upload of the local bests names its list.
+        HighscoresListUIScript highscores = Make<HighscoresListUIScript>("HighscoresList");
+        highscores.gameObject.SetActive(false);
+        Host.SetField(ui, "_highscoreList", highscores);
     }
     #endregion
 

@@ -35,6 +35,10 @@ public class HighScoresManagerScript : MonoBehaviour
     ////////////// UNITY BASED FUNCTIONS ////////////////
 
     public bool _canContinue;
+    // The best points of the run's own board, read when the run starts (viewing a board replaces _currentLoadedHighScoreList).
+    private float _runBestScore;
+    // The Steam session (its kept SteamManager) whose boards have been sent every local best.
+    private static SteamManager _highscoresUpdatedSession;
 
     private void Awake()
     {
@@ -42,6 +46,16 @@ public class HighScoresManagerScript : MonoBehaviour
         {
             LoadHighScoresList(GameManager.GameplayManager.CurrentGameType, GameManager.GameplayManager.CurrentGameMode, GameManager.GameplayManager.CurrentGameDifficulty);
             PrepareNewRecordHintFunctions();
+        }
+    }
+
+    private void Start()
+    {
+        // Once a Steam session, every board's local best goes online, those made with Steam off too.
+        if (_gameManager.SteamworksManager != null && SteamManager.Initialized && _highscoresUpdatedSession != FindObjectOfType<SteamManager>())
+        {
+            _highscoresUpdatedSession = FindObjectOfType<SteamManager>();
+            StartCoroutine(UpdateAllHighscores());
         }
     }
 
@@ -94,13 +108,16 @@ public class HighScoresManagerScript : MonoBehaviour
             StartCoroutine("CheckIfHighScoreIsBeatenAsTime", _currentLoadedHighScoreList[0].TotalScore);
         }
         else
+        {
+            _runBestScore = _currentLoadedHighScoreList[0].Score;
             _gameManager.GameplayManager.OnEnergyCollected += CheckIfHighScoreIsBeatenAsPoint;
+        }
     }
 
     // CHECKING
     private void CheckIfHighScoreIsBeatenAsPoint(float CheckScore)
     {
-        if (_currentLoadedHighScoreList[0].Score < CheckScore)
+        if (_runBestScore < CheckScore)
             _gameManager.InterfaceManager.ShowNewRecordHint();
     }
 

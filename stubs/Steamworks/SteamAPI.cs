@@ -257,7 +257,9 @@ namespace Steamworks
         }
 
         // Global: ranks nRangeStart..nRangeEnd (from 1). GlobalAroundUser: offsets from the user's rank
-        // (-4, 5 = four above to five below); nothing when the user has no entry. Clamped to the board.
+        // (-4, 5 = four above to five below), the window moved at the top or bottom so that as many come back
+        // as asked when the board holds them (rank 1 with -2, 2 gives ranks 1 to 5); nothing when the user has
+        // no entry. Clamped to the board.
         public static SteamAPICall_t DownloadLeaderboardEntries(SteamLeaderboard_t hSteamLeaderboard, ELeaderboardDataRequest eLeaderboardDataRequest, int nRangeStart, int nRangeEnd)
         {
             if (!SteamHost.SignedIn)
@@ -288,6 +290,14 @@ namespace Steamworks
                         int rank = board.RankOf(mine);
                         first = rank + nRangeStart;
                         last = rank + nRangeEnd;
+                        if (first < 1)
+                        {
+                            last += 1 - first;
+                        }
+                        else if (last > sorted.Count)
+                        {
+                            first -= last - sorted.Count;
+                        }
                     }
                 }
                 if (valid)

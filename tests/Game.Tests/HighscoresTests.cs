@@ -220,6 +220,24 @@ public class HighscoresTests : GameTest
     }
 
     [Fact]
+    public void TheCollectRecordHintKeepsToTheRunsBoardWhicheverBoardIsViewed()
+    {
+        Scene(T.MENU);
+        _hsm.SaveScoresInTheList(60, 0f, T.SOLO, M.COLLECT, D.EASY);
+        Restart();
+        Scene(T.SOLO, M.COLLECT, D.EASY);
+        _list.gameObject.SetActive(true); // the pause menu's highscores, on the empty life count board
+        Pick(2, 0, 2);
+        _list.gameObject.SetActive(false);
+        PlayerShipControlScript.Player_ID solo = PlayerShipControlScript.Player_ID.PLAYER_SOLO;
+        _gp.IncrementScore(10, Vector3.zero, solo);
+        Assert.DoesNotContain("Show", _recordHint.Triggers);
+        _gp.IncrementScore(60, Vector3.zero, solo);
+        Assert.Contains("Show", _recordHint.Triggers);
+        Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
     public void ResettingAllBoardsRefreshesTheOpenList()
     {
         Scene(T.MENU);
@@ -327,16 +345,22 @@ public class HighscoresTests : GameTest
         Assert.Empty(Host.Exceptions);
     }
 
-    [Fact]
-    public void OnlinePagesGoUpAndDownByTen()
+    // Signed in as Me, the menu's highscores screen on the online boards.
+    private void OpenOnline()
     {
-        Players("SOLO_SURVIVAL_EASY", 25, 3000);
         SteamHost.User = "Me";
         Restart();
         Scene(T.MENU);
         OpenScreen();
         _list.SwitchFilter();
         Host.Frames(10);
+    }
+
+    [Fact]
+    public void OnlinePagesGoUpAndDownByTen()
+    {
+        Players("SOLO_SURVIVAL_EASY", 25, 3000);
+        OpenOnline();
         Assert.StartsWith("1 P01 30.00 |", Shown());
 
         Host.Tap(KeyCode.N);
@@ -364,6 +388,25 @@ public class HighscoresTests : GameTest
     }
 
     [Fact]
+    public void NearTheTopThePageAroundThePlayerIsFullAndPagesGoByTen()
+    {
+        Players("SOLO_SURVIVAL_EASY", 13, 2000);
+        SteamHost.SetEntry("SOLO_SURVIVAL_EASY", "Me", 1750, new int[11]); // rank 4 of 14
+        OpenOnline();
+        Assert.StartsWith("1 P01 20.00 | 2 P02 19.00 | 3 P03 18.00 | 4 Me 17.50 |", Shown());
+        Assert.EndsWith("| 10 P09 12.00", Shown());
+        Assert.True(_list.ChangeDownPage.activeSelf);
+
+        Host.Tap(KeyCode.N);
+        Host.Frames(10);
+        Assert.Equal("11 P10 11.00 | 12 P11 10.00 | 13 P12 9.00 | 14 P13 8.00", Shown());
+        Host.Tap(KeyCode.B);
+        Host.Frames(10);
+        Assert.StartsWith("1 P01 20.00 |", Shown());
+        Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
     public void EveryBoardsBestAndEachNewFirstPlaceAreUploadedWithTheirDetails()
     {
         Scene(T.MENU);
@@ -374,9 +417,8 @@ public class HighscoresTests : GameTest
         _hsm.SaveScoresInTheList(33f, 0f, T.COOP, M.LIFE_COUNT, D.NEXUS);
         SteamHost.User = "Me";
         Restart();
-        Scene(T.MENU);
+        Scene(T.MENU); // signed in now: the game sends each board's best, the empty boards between skipped
         _pm.CurrentMods = new Mods();
-        _hsm.StartCoroutine(_hsm.UpdateAllHighscores()); // the empty boards between are skipped
         Host.Frames(60);
         Assert.Equal(1475, Online("SOLO_SURVIVAL_EASY"));
         Assert.Equal(new int[] { 225, 0, 0, 0, 0, 0, 0, 0, 1, 0, 0 }, _details);
