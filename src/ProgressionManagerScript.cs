@@ -557,6 +557,10 @@ public class ProgressionManagerScript : MonoBehaviour
 	{
 		_sceneLocksInfoList = new SceneLocks();
 		SaveSceneLocksInfo();
+		if (OnSceneLocksSaved != null)
+		{
+			OnSceneLocksSaved();
+		}
 	}
 
 	/// <summary>

@@ -50,12 +50,13 @@ public class SceneAccessButtonUIScript : MonoBehaviour
 		// without null checks.
 		_lockImageAnimator = GetComponent<Animator> ();
 		_lockImageButton = GetComponent<Button> ();
+	}
 
-		// Set the state right away so the button is correct on its first frame, then again on
-		// every lock save.
+	void OnEnable ()
+	{
+		// Set the state on every enable, since lock saves made while disabled are not received,
+		// then again on every lock save.
 		CheckIfLocked ();
-
-
 
 		// Paired with the removal in OnDisable, so the manager does not keep calling into a
 		// disabled or destroyed button.

@@ -2,9 +2,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Sets each of the eighteen mode and difficulty entries to its locked or unlocked look, once, when
-/// the menu loads. Nothing here reacts to a flag changing later, so a new unlock only shows after
-/// this object's Awake runs again.
+/// Sets each of the eighteen mode and difficulty entries to its locked or unlocked look when the
+/// menu loads, and again each time the scene locks are saved while it is enabled.
 /// </summary>
 [System.Serializable]
 public class ScenesLockManagerScript : MonoBehaviour {
@@ -158,16 +157,31 @@ public class ScenesLockManagerScript : MonoBehaviour {
 	private GameManagerScript _gameManager; //Game manager
 
 	/// <summary>
-	/// Awake runs before any Start, so every entry has its controller and lock icon before the
-	/// first frame is drawn. GameManagerScript.Instance and its ParametersManager must already
-	/// exist when this runs, because they are read with no null check. The loaded flags are in
-	/// ProgressionManagerScript's saved order: normal, hard and nexus of solo survival, collect and
-	/// life count, then of coop survival, collect and life count.
+	/// OnEnable runs before any Start, so every entry has its controller and lock icon before the
+	/// first frame is drawn. GameManagerScript.Instance must already exist when this runs, because
+	/// it is read with no null check.
 	/// </summary>
-	void Awake()
+	void OnEnable()
+	{
+		// Re-reads the locks on every enable, since saves made while disabled are not received.
+		_gameManager = GameManagerScript.Instance;
+		CheckLocks();
+		_gameManager.ProgressionManager.OnSceneLocksSaved += CheckLocks;
+	}
+
+	void OnDisable()
+	{
+		_gameManager.ProgressionManager.OnSceneLocksSaved -= CheckLocks;
+	}
+
+	/// <summary>
+	/// The loaded flags are in ProgressionManagerScript's saved order: normal, hard and nexus of
+	/// solo survival, collect and life count, then of coop survival, collect and life count.
+	/// </summary>
+	void CheckLocks()
 	{
 		//Getting locks values
-		var _locksParams = GameManagerScript.Instance.ParametersManager.LoadSceneLocksParams();
+		var _locksParams = _gameManager.ParametersManager.LoadSceneLocksParams();
 
 		//SoloSurvivalNormal
 		if(_soloSurvivalNormalAnimator != null)
