@@ -168,6 +168,10 @@ public class SoundManagerScript : MonoBehaviour
         {
             keptSoundManager.GameManager = _gameManager;
             _gameManager.LoadSavedSoundManager();
+
+            // The playlist rows asked this silent one when they woke: they now mark the kept song.
+            if (_gameManager.InterfaceManager != null)
+                _gameManager.InterfaceManager.CheckIfSongIsPlayingForSongUIFields();
         }
 
         keptSoundManager.ApplyVolume();

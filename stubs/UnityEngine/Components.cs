@@ -403,7 +403,8 @@ namespace UnityEngine
         }
     }
 
-    // A playing source stops after its clip's length in game time, unless it loops.
+    // A playing source stops after its clip's length in unscaled time (Unity's audio does not follow
+    // Time.timeScale), unless it loops.
     public class AudioSource : Behaviour
     {
         private bool _playing;
@@ -422,22 +423,22 @@ namespace UnityEngine
         {
             get
             {
-                if (_playing && !loop && (clip == null || Time.time - _startTime >= clip.length)) _playing = false;
+                if (_playing && !loop && (clip == null || Time.unscaledTime - _startTime >= clip.length)) _playing = false;
                 return _playing;
             }
         }
 
         public float time
         {
-            get { return _pausedAt >= 0f ? _pausedAt : (_playing ? Time.time - _startTime : 0f); }
-            set { _startTime = Time.time - value; }
+            get { return _pausedAt >= 0f ? _pausedAt : (_playing ? Time.unscaledTime - _startTime : 0f); }
+            set { _startTime = Time.unscaledTime - value; }
         }
 
         public void Play()
         {
             _playing = true;
             _pausedAt = -1f;
-            _startTime = Time.time;
+            _startTime = Time.unscaledTime;
         }
 
         public void PlayOneShot(AudioClip oneShot)
@@ -459,14 +460,14 @@ namespace UnityEngine
         public void Pause()
         {
             if (!isPlaying) return;
-            _pausedAt = Time.time - _startTime;
+            _pausedAt = Time.unscaledTime - _startTime;
             _playing = false;
         }
 
         public void UnPause()
         {
             if (_pausedAt < 0f) return;
-            _startTime = Time.time - _pausedAt;
+            _startTime = Time.unscaledTime - _pausedAt;
             _pausedAt = -1f;
             _playing = true;
         }

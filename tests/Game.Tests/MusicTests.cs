@@ -375,6 +375,31 @@ public class MusicTests : GameTest
     }
 
     [Fact]
+    public void AfterAReloadThatKeepsTheMusicThePlaylistMarksTheSongGoingOn()
+    {
+        // Only song 0 is on; its row is in the scene, as the playlist screen is laid out.
+        PlayerPrefs.SetString("SongEnableInfo", "100");
+        Host.RegisterScene(1, "Menu", () =>
+        {
+            MenuObjects(3, true, false);
+            Host.SetField(_ui, "_generatedSongUIFields", new List<SongUIFieldScript> { _panel.GetComponentInChildren<SongUIFieldScript>() });
+        });
+        Application.LoadLevel(1);
+        Host.Seconds(2f);
+        AudioSource keptSource = _bgm;
+        Assert.True(Row(0).PlayHint.enabled);
+
+        _gm.CanReload = true;
+        _gm.ExecuteReloadLevel(true);
+        Host.Frames(3);
+
+        Assert.True(keptSource.isPlaying);
+        Assert.Equal("song0", keptSource.clip.name);
+        Assert.True(Row(0).PlayHint.enabled);
+        Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
     public void TheMusicGoesOnAcrossAnAsyncReload()
     {
         // The advanced video settings on, so the run needs no camera.
