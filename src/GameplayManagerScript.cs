@@ -153,6 +153,13 @@ public class GameplayManagerScript : MonoBehaviour
     [SerializeField]
     private float _timeBombDuration = 15f;
 
+    // Combo: an orb taken while the combo chrono of the one before still runs raises the points
+    // multiplyer one level, up to _maxPointsMultiplyer. Each orb starts the chrono again.
+    [SerializeField]
+    private float _comboChronoDuration = 2f;
+    [SerializeField]
+    private int _maxPointsMultiplyer = 5;
+
     [SerializeField]
     private float _dashingBlockMoveSpeed;
     [SerializeField]
@@ -210,6 +217,8 @@ public class GameplayManagerScript : MonoBehaviour
     private bool _isEndingRun;
     private float _speedUpTimer;
     private float _timeBombTimer;
+    private float _comboChronoTimer;
+    private int _pointsMultiplyer = 1;
     private float _fusionCallTimePlayerOne = -1000f;
     private float _fusionCallTimePlayerTwo = -1000f;
 
@@ -718,6 +727,7 @@ public class GameplayManagerScript : MonoBehaviour
         }
 
         UpdateSpeedUp(DeltaTime);
+        UpdateComboChrono(DeltaTime);
 
         if (_currentGameType == Current_Game_Type.SOLO)
         {
@@ -940,7 +950,8 @@ public class GameplayManagerScript : MonoBehaviour
 
     #region Score
     /// <summary>
-    /// Adds collected points, shows them at the pickup and reports the new score.
+    /// Adds collected points times the multiplyer, shows them at the pickup and reports the new
+    /// score.
     /// </summary>
     public void IncrementScore(int Points, Vector3 Position, PlayerShipControlScript.Player_ID ID)
     {
@@ -949,6 +960,17 @@ public class GameplayManagerScript : MonoBehaviour
             return;
         }
 
+        if (_comboChronoTimer > 0f && _pointsMultiplyer < _maxPointsMultiplyer)
+        {
+            _pointsMultiplyer++;
+            if (_gameManager.InterfaceManager != null && _gameManager.InterfaceManager.PointsMultiplyerAnimator != null)
+            {
+                _gameManager.InterfaceManager.UpdatePointsMultiplyerHint(_pointsMultiplyer);
+            }
+        }
+        _comboChronoTimer = _comboChronoDuration;
+
+        Points *= _pointsMultiplyer;
         _currentScore += Points;
 
         if (_gameManager.InterfaceManager != null)
@@ -959,6 +981,34 @@ public class GameplayManagerScript : MonoBehaviour
         if (OnEnergyCollected != null)
         {
             OnEnergyCollected(_currentScore);
+        }
+    }
+
+    /// <summary>
+    /// The combo chrono runs down on the HUD's circle; when it runs out the multiplyer is back
+    /// to 1 and its hint is reset.
+    /// </summary>
+    private void UpdateComboChrono(float DeltaTime)
+    {
+        if (_comboChronoTimer <= 0f)
+        {
+            return;
+        }
+
+        _comboChronoTimer -= DeltaTime;
+        if (_comboChronoTimer <= 0f)
+        {
+            _comboChronoTimer = 0f;
+            _pointsMultiplyer = 1;
+            if (_gameManager.InterfaceManager != null && _gameManager.InterfaceManager.PointsMultiplyerAnimator != null)
+            {
+                _gameManager.InterfaceManager.HidePointsMultiplyerHint();
+            }
+        }
+
+        if (_gameManager.InterfaceManager != null && _gameManager.InterfaceManager.ComboChronoTimerCircleImage != null && _comboChronoDuration > 0f)
+        {
+            _gameManager.InterfaceManager.ComboChronoTimerCircleImage.fillAmount = _comboChronoTimer / _comboChronoDuration;
         }
     }
     #endregion

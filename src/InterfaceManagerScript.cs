@@ -2654,8 +2654,8 @@ public class InterfaceManagerScript : MonoBehaviour
         }
     }
     /// <summary>
-    /// Animator slot 0 is shared by solo and coop player one, slot 1 is player two, and slot 2 is
-    /// the fused ship. The score text is refreshed for every id.
+    /// Text and animator slot 0 is shared by solo and coop player one, slot 1 is player two, and
+    /// slot 2 is the fused ship. The score text is refreshed for every id.
     /// </summary>
     public void ShowPointsIncrementHint(int Points, Vector3 Position, PlayerShipControlScript.Player_ID ID)
     {
@@ -2666,14 +2666,17 @@ public class InterfaceManagerScript : MonoBehaviour
         }
         else if (ID == PlayerShipControlScript.Player_ID.PLAYER_COOP_ONE)
         {
+            _pointsIncrementText[0].text = "+" + Points;
             _pointsIncrementAnimator[0].SetTrigger("Show");
         }
         else if (ID == PlayerShipControlScript.Player_ID.PLAYER_COOP_TWO)
         {
+            _pointsIncrementText[1].text = "+" + Points;
             _pointsIncrementAnimator[1].SetTrigger("Show");
         }
         else if (ID == PlayerShipControlScript.Player_ID.PLAYER_COOP_FUSION)
         {
+            _pointsIncrementText[2].text = "+" + Points;
             _pointsIncrementAnimator[2].SetTrigger("Show");
         }
         UpdateHUDScore();

@@ -44,8 +44,8 @@ public class ParticleDashStreakScript : ParticleScript {
 	
 	public IEnumerator EmitParticle(Transform NewTransform, Vector3 Rotation, Gradient NewGradient, float MyLifeTime, PlayerShipControlScript.Player_ID ID,bool Follow = false, bool IsLocal = false)
 	{
-		// Runs alongside this coroutine and turns emission off after MyLifeTime. The object itself
-		// is disabled one frame later, because of the frame wait below.
+		// Runs alongside this coroutine: turns emission on, and off again after MyLifeTime. The
+		// object itself is disabled one frame later, because of the frame wait below.
 		StartCoroutine(InitializeParticleSystem(MyLifeTime));
 		
 		yield return 0;
@@ -108,6 +108,11 @@ public class ParticleDashStreakScript : ParticleScript {
 	
 	private IEnumerator InitializeParticleSystem( float InitTime)
 	{
+		for( int i = 0; i < ParticleSystemList.Count; ++ i)
+		{
+			ParticleSystemList[i].enableEmission = true;
+		}
+
 		yield return new WaitForSeconds(InitTime);
 		
 		for( int i = 0; i < ParticleSystemList.Count; ++ i)

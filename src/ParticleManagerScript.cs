@@ -402,8 +402,8 @@ public class ParticleManagerScript : MonoBehaviour {
                 _dashStreakParticlePool[i].ParticleTransform.eulerAngles = Rotation;
 
                 // The streak is parented to the ship and moved onto it so it travels with the
-                // dash. InitializeParticleParent moves it back into the streak folder after 1
-                // second.
+                // dash. InitializeParticleParent moves it back into the streak folder, switched
+                // off, after 1 second.
                 _dashStreakParticlePool[i].ParticleTransform.SetParent(PlayerTransform);
 
                 _dashStreakParticlePool[i].ParticleTransform.position = PlayerTransform.position;
@@ -710,8 +710,8 @@ public class ParticleManagerScript : MonoBehaviour {
 
     #region Ship Destruction Particle - FOR SOLO & COOP
     /// <summary>
-    /// Any ID other than the three co-op IDs is treated as the solo ship. The solo ship also
-    /// supplies its own current colour for the light.
+    /// Any ID other than the three co-op IDs is treated as the solo ship. Each co-op ship is lit
+    /// in its own colour; the solo and fused ships supply their current colour for the light.
     /// </summary>
     public void LaunchShipDestructionParticle(PlayerShipControlScript.Player_ID PlayerID)
     {
@@ -724,13 +724,13 @@ public class ParticleManagerScript : MonoBehaviour {
         else if (PlayerID == PlayerShipControlScript.Player_ID.PLAYER_COOP_TWO)
         {
             GetAndEmitPooledShipDestructionParticle(_gameManager.GameplayManager.PlayerCoopTwo.ShipTransform, Vector3.zero,
-                _gameManager.GameplayManager.PlayerCoopTwo.GetGradient(), _gameManager.ParametersManager.CurrentColour1);
+                _gameManager.GameplayManager.PlayerCoopTwo.GetGradient(), _gameManager.ParametersManager.CurrentColour2);
         }
 
         else if (PlayerID == PlayerShipControlScript.Player_ID.PLAYER_COOP_FUSION)
         {
             GetAndEmitPooledShipDestructionParticle(_gameManager.GameplayManager.PlayerCoopFusion.ShipTransform, Vector3.zero,
-                _gameManager.GameplayManager.PlayerCoopFusion.GetGradient(), _gameManager.ParametersManager.CurrentColour1);
+                _gameManager.GameplayManager.PlayerCoopFusion.GetGradient(), _gameManager.GameplayManager.PlayerCoopFusion.GetCurrentColour());
         }
 
         else
@@ -1195,13 +1195,15 @@ public class ParticleManagerScript : MonoBehaviour {
 
 
     /// <summary>
-    /// Waits InitTime seconds and then moves the particle under Parent. It runs on this manager, so
-    /// it keeps its timing even when started for a particle that is later destroyed.
+    /// Waits InitTime seconds and then moves the particle under Parent, switched off. It runs on
+    /// this manager, so it keeps its timing even when started for a particle that is later
+    /// destroyed, or whose own coroutines stopped when the ship it was parented to went inactive.
     /// </summary>
     IEnumerator InitializeParticleParent(ParticleScript TargetParticle, Transform Parent, float InitTime)
     {
         yield return new WaitForSeconds(InitTime);
 
         TargetParticle.ParticleTransform.SetParent(Parent);
+        TargetParticle.gameObject.SetActive(false);
     }
 }

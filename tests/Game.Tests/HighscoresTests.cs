@@ -211,8 +211,9 @@ public class HighscoresTests : GameTest
         Restart();
         Scene(T.SOLO, M.COLLECT, D.EASY);
         PlayerShipControlScript.Player_ID solo = PlayerShipControlScript.Player_ID.PLAYER_SOLO;
+        // Taken in a row, the second counts twice (30, the best, not passed), the third three times.
         _gp.IncrementScore(20, Vector3.zero, solo);
-        _gp.IncrementScore(10, Vector3.zero, solo);
+        _gp.IncrementScore(5, Vector3.zero, solo);
         Assert.DoesNotContain("Show", _recordHint.Triggers);
         _gp.IncrementScore(10, Vector3.zero, solo);
         Assert.Contains("Show", _recordHint.Triggers);

@@ -524,7 +524,7 @@ public class MenuTests : GameTest
             }
             return new object[] { "_newRecordHintAnimator", record, "_bonusHintAnimator", bonus, "_modBonusText", bonus.gameObject.AddComponent<Text>(),
                 "_playingSongHintAnimator", song, "_playingArtistNameText", artist = Txt("Artist"), "_playingSongNameText", title = Txt("Title"),
-                "_pointsIncrementText", new List<Text> { (points = Txt("Points")) }, "_pointsIncrementAnimator", pointAnims, "_currentRightHUDDataText", right = Txt("Right"),
+                "_pointsIncrementText", new List<Text> { (points = Txt("Points")), Txt("Points1"), Txt("Points2") }, "_pointsIncrementAnimator", pointAnims, "_currentRightHUDDataText", right = Txt("Right"),
                 "_pointsMultiplyerText", multText = Txt("Mult"), "_pointsMultiplyerAnimator", multiplyer = Anim("Multiplyer"), "_lifeCountToggle", marks };
         });
         Text padText = (Text)Host.GetField(_ui, "_gamePadConnectionHintText");

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 // Inside a run: the ships' controls, deaths and lives, the orbs, the coop fusion, the obstacles
@@ -15,6 +16,14 @@ public class ObstacleTests : GameTest
     private static List<OctahedronItemScript> OrbsOf(RunScene s, WorkShopScript ws)
     {
         return s.Orbs.OrbItemList.FindAll(o => o.CurrentWSIndex == ws && o.gameObject.activeSelf);
+    }
+
+    // The points hints of the three coop ships (one, two, fused).
+    private static List<Text> CoopPointsHints(RunScene s)
+    {
+        List<Text> hints = new List<Text> { s.PointsHint, Make<Text>("Points1"), Make<Text>("Points2") };
+        Host.SetField(s.GM.InterfaceManager, "_pointsIncrementText", hints);
+        return hints;
     }
 
     [Fact]
@@ -138,6 +147,7 @@ public class ObstacleTests : GameTest
         Assert.Equal("+1", s.PointsHint.text);
         Assert.False(orbs[0].gameObject.activeSelf);
         Assert.True(orbs[2].gameObject.activeSelf);
+        Host.Seconds(2.1f);
         orbs[1].SendMessage("OnTriggerStay", ship);
         Assert.Equal(new List<float> { 1f, 6f }, reported);
 
@@ -150,10 +160,70 @@ public class ObstacleTests : GameTest
     }
 
     [Fact]
+    public void EachCoopShipsHintShowsThePointsItTook()
+    {
+        RunScene s = RunScene.Build(COOP, COLLECT, 3);
+        Host.Frames(15);
+        List<Text> hints = CoopPointsHints(s);
+        List<OctahedronItemScript> orbs = OrbsOf(s, s.Workshops.Find(w => w.gameObject.activeSelf));
+        orbs[1].Colour = PlayerShipControlScript.Player_Color.COLOUR2;
+
+        orbs[0].SendMessage("OnTriggerStay", s.One.GetComponent<Collider>());
+        Assert.Equal("+1", hints[0].text);
+        // Out of the first orb's combo, the big orb of colour 2 gives player two 5 points.
+        Host.Seconds(2.1f);
+        orbs[1].SendMessage("OnTriggerStay", s.Two.GetComponent<Collider>());
+        Assert.Equal(new string[] { "+1", "+5", "" }, new string[] { hints[0].text, hints[1].text, hints[2].text });
+        Assert.Equal("6", s.Right.text);
+        Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
+    public void OrbsTakenInARowMultiplyTheirPointsUntilTheComboChronoRunsOut()
+    {
+        Random.InitState(1);
+        RunScene s = RunScene.Build(SOLO, COLLECT, 5);
+        Host.SetField(s.Gameplay, "_maxPointsMultiplyer", 2);
+        Text level = Make<Text>("Multiplyer");
+        Animator levelHint = Make<Animator>("MultiplyerHint");
+        Image chrono = Make<Image>("ComboChrono");
+        Host.SetField(s.GM.InterfaceManager, "_pointsMultiplyerText", level);
+        Host.SetField(s.GM.InterfaceManager, "_pointsMultiplyerAnimator", levelHint);
+        Host.SetField(s.GM.InterfaceManager, "_comboChronoTimerCircleImage", chrono);
+        Host.Frames(15);
+        WorkShopScript first = s.Workshops.Find(w => w.gameObject.activeSelf);
+        List<OctahedronItemScript> orbs = OrbsOf(s, first);
+        Collider ship = s.Solo.GetComponent<Collider>();
+
+        // The first orb starts the 2 s combo chrono; the big one taken while it runs counts twice.
+        orbs[0].SendMessage("OnTriggerStay", ship);
+        Host.Seconds(1.5f);
+        Assert.Equal(0.25f, chrono.fillAmount, 2);
+        orbs[1].SendMessage("OnTriggerStay", ship);
+        Assert.Equal("+10", s.PointsHint.text);
+        Assert.Equal(new string[] { "x2", "ShowLevel2" }, new string[] { level.text, levelHint.LastTrigger });
+        // At the highest level (2 here) the next one counts twice too.
+        Host.Tap(KeyCode.K);
+        orbs[2].SendMessage("OnTriggerStay", ship);
+        Assert.Equal("+2", s.PointsHint.text);
+        Assert.Equal(13, s.Gameplay.CurrentScore);
+
+        // Run out, the hint is reset and the next orb counts once.
+        Host.Seconds(2.1f);
+        Assert.Equal("ResetLevel", levelHint.LastTrigger);
+        Assert.Equal(0f, chrono.fillAmount);
+        OrbsOf(s, s.Workshops.Find(w => w.gameObject.activeSelf && w != first))[2].SendMessage("OnTriggerStay", ship);
+        Assert.Equal("+1", s.PointsHint.text);
+        Assert.Equal(14, s.Gameplay.CurrentScore);
+        Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
     public void CoopShipsFuseWhenCloseAndSplit()
     {
         RunScene s = RunScene.Build(COOP, COLLECT, 3);
         Host.Frames(15);
+        List<Text> hints = CoopPointsHints(s);
         List<string> events = new List<string>();
         s.Gameplay.OnPlayerFusion += delegate { events.Add("fusion"); };
         s.Gameplay.OnPlayerBreakFusion += delegate { events.Add("break"); };
@@ -176,6 +246,7 @@ public class ObstacleTests : GameTest
         OctahedronItemScript orb = OrbsOf(s, ws).Find(o => o.Colour == PlayerShipControlScript.Player_Color.COLOUR_FUSION);
         orb.SendMessage("OnTriggerStay", s.Fusion.GetComponent<Collider>());
         Assert.Equal(3, s.Gameplay.CurrentScore);
+        Assert.Equal("+3", hints[2].text);
 
         // Its action splits it into the two ships on each side.
         Host.Tap(KeyCode.J);

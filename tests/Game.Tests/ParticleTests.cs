@@ -250,6 +250,59 @@ public class ParticleTests : GameTest
     }
 
     [Fact]
+    public void APooledDashStreakEmitsEachTimeItIsTaken()
+    {
+        Build(GameplayManagerScript.Current_Game_Type.SOLO, GameplayManagerScript.Current_Game_Mode.SURVIVAL, true);
+        Host.Frame();
+        ParticleDashStreakScript streak = _particles.DashStreakParticlePool[0];
+        for (int use = 0; use < 2; use++)
+        {
+            _particles.LaunchDashStreakParticle(PlayerShipControlScript.Player_ID.PLAYER_SOLO, PlayerShipControlScript.Dash_Direction.UP);
+            Host.Frame();
+            Assert.True(streak.gameObject.activeSelf);
+            foreach (ParticleSystem system in streak.ParticleSystemList) Assert.True(system.enableEmission, "use " + use);
+            Host.Seconds(1.05f);
+            Assert.False(streak.gameObject.activeSelf);
+        }
+        Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
+    public void AStreakWhoseShipGoesWithinASecondIsBackInItsPoolSwitchedOff()
+    {
+        Build(GameplayManagerScript.Current_Game_Type.COOP, GameplayManagerScript.Current_Game_Mode.SURVIVAL, true);
+        Host.Frame();
+        _particles.LaunchDashStreakParticle(PlayerShipControlScript.Player_ID.PLAYER_COOP_ONE, PlayerShipControlScript.Dash_Direction.LEFT);
+        Host.Frame();
+        ParticleDashStreakScript streak = _particles.DashStreakParticlePool[0];
+        _one.KillPlayer();
+        Host.Seconds(1.05f);
+        Assert.Same(_folders["_dashStreak"], streak.ParticleTransform.parent);
+        Assert.False(streak.gameObject.activeSelf);
+
+        // The next dash takes it again.
+        _particles.LaunchDashStreakParticle(PlayerShipControlScript.Player_ID.PLAYER_COOP_TWO, PlayerShipControlScript.Dash_Direction.UP);
+        Host.Frame();
+        Assert.Same(_two.ShipTransform, streak.ParticleTransform.parent);
+        Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
+    public void ShipTwoAndTheFusedShipExplodeInTheirOwnColourOfLight()
+    {
+        Build(GameplayManagerScript.Current_Game_Type.COOP, GameplayManagerScript.Current_Game_Mode.SURVIVAL, true);
+        Host.Frame();
+        _two.KillPlayer();
+        Host.Frame();
+        Assert.Equal(_parameters.CurrentColour2, Active("_shipDestruction").GetComponent<Light>().color);
+        Host.Seconds(0.55f);
+        _particles.LaunchShipDestructionParticle(PlayerShipControlScript.Player_ID.PLAYER_COOP_FUSION);
+        Host.Frame();
+        Assert.Equal(_fusion.GetCurrentColour(), Active("_shipDestruction").GetComponent<Light>().color);
+        Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
     public void DisableAllSwitchesOffEveryEntryOfItsPool()
     {
         Build(GameplayManagerScript.Current_Game_Type.COOP, GameplayManagerScript.Current_Game_Mode.COLLECT, true);
