@@ -95,9 +95,7 @@ public static class Scenes
     // A force shield across the band at the given height in the workshop.
     static void Shield(PlayerShipControlScript.Player_Color colour, float y, Transform ws)
     {
-        GameObject shield = Child<BoxCollider>(ws.gameObject, "ForceShield").gameObject;
-        shield.transform.localPosition = new Vector3(0f, y, 0f);
-        shield.GetComponent<BoxCollider>().size = new Vector3(30f, 0.2f, 1f);
+        GameObject shield = Box(ws, "ForceShield", y, new Vector3(30f, 0.2f, 1f)).gameObject;
         ForceShieldScript script = shield.AddComponent<ForceShieldScript>();
         script.ForceShieldColour = colour;
         script.EmitterLeft = Child<MeshRenderer>(shield, "EmitterLeft").gameObject;
@@ -108,10 +106,16 @@ public static class Scenes
     // A block tagged "Obstacle" of the given width at the centre of the band, at the given height in the workshop.
     static void Obstacle(Transform ws, float y, float width)
     {
-        BoxCollider block = Child<BoxCollider>(ws.gameObject, "Obstacle");
-        block.tag = "Obstacle";
-        block.transform.localPosition = new Vector3(0f, y, 0f);
-        block.size = new Vector3(width, 1f, 1f);
+        Box(ws, "Obstacle", y, new Vector3(width, 1f, 1f)).tag = "Obstacle";
+    }
+
+    // A box collider of the given size at the centre of the band, at the given height in the workshop.
+    static BoxCollider Box(Transform ws, string name, float y, Vector3 size)
+    {
+        BoxCollider box = Child<BoxCollider>(ws.gameObject, name);
+        box.transform.localPosition = new Vector3(0f, y, 0f);
+        box.size = size;
+        return box;
     }
 
     // Each workshop of the survival run: a block in the middle, halfway up.
