@@ -278,8 +278,10 @@ public class AutoLaunchInputCheck : MonoBehaviour
         _NexusSign.gameObject.SetActive(true);
         _NexusSign.SetTrigger("Show");
 
-        // WaitForSeconds follows Time.timeScale, so this sequence stalls if the game is paused at
-        // timeScale 0. Once loading finishes, the switch takes at least 4 + 2 + 1.5 = 7.5 s more.
+        // WaitForSeconds follows Time.timeScale, which carries over between scenes, so it is reset
+        // in case the game was paused. Once loading finishes, the switch takes at least
+        // 4 + 2 + 1.5 = 7.5 s more.
+        Time.timeScale = 1;
         yield return new WaitForSeconds(1);
 
         AsyncOperation async = Application.LoadLevelAsync(SceneIndex);
@@ -328,6 +330,7 @@ public class AutoLaunchInputCheck : MonoBehaviour
         _NexusSign.gameObject.SetActive(true);
         _NexusSign.SetTrigger("Show");
 
+        Time.timeScale = 1;
         yield return new WaitForSeconds(1);
 
         // Loads build index 1.

@@ -287,9 +287,10 @@ public class MenuTests : GameTest
         Host.Seconds(1.6f);
         Assert.NotNull(GameObject.Find("SoloTutorial"));
 
-        // Right twice reaches the main menu button.
+        // Right twice reaches the main menu button, which loads the menu even from a paused game.
         Application.LoadLevel(Scenes.TutorialSelectScene);
         Host.Frames(2);
+        Time.timeScale = 0f;
         foreach (KeyCode key in new KeyCode[] { KeyCode.RightArrow, KeyCode.RightArrow, KeyCode.Return })
         {
             Host.Tap(key);
@@ -297,6 +298,7 @@ public class MenuTests : GameTest
         }
         Host.Seconds(9f);
         Assert.Equal(1, Application.loadedLevel);
+        Assert.Equal(1f, Time.timeScale);
     }
 
     [Fact]
