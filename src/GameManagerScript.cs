@@ -763,12 +763,13 @@ public class GameManagerScript : Singleton<GameManagerScript>
         // Stops camera scrolling so the view holds still while the reload runs.
         _gameplayManager.CameraScrollingMovementSpeed = 0;
 
-        // DontDestroyOnLoad keeps the sound manager through the reload. LoadSavedSoundManager
-        // later picks it up in the new scene.
+        // DontDestroyOnLoad keeps the sound manager through the reload. It works only on a root
+        // object, so the sound manager is unparented first. LoadSavedSoundManager later picks it
+        // up in the new scene.
         if (KeepSoundManager)
         {
-            DontDestroyOnLoad(SoundManager.gameObject);
             SoundManager.transform.SetParent(null);
+            DontDestroyOnLoad(SoundManager.gameObject);
         }
 
         // Waits one frame before the synchronous reload.
@@ -806,13 +807,14 @@ public class GameManagerScript : Singleton<GameManagerScript>
         async.allowSceneActivation = false;
 
         // Tags the music source so the next scene's Awake finds it by tag and adopts it as
-        // BGMSource, keeping the music playing across the reload.
+        // BGMSource, keeping the music playing across the reload. It is unparented before
+        // DontDestroyOnLoad, which works only on a root object.
         if (KeepSoundManager)
         {
             Transform TempTransform = SoundManager.BGMSource.GetComponent<Transform>();
             TempTransform.tag = "BGMAudioSourcesHolder";
-            DontDestroyOnLoad(TempTransform.gameObject);
             TempTransform.SetParent(null);
+            DontDestroyOnLoad(TempTransform.gameObject);
         }                   
 
         _interfaceManager.FadeInBlackScreen();

@@ -85,7 +85,9 @@ namespace UnityEngine
         {
             GameObject go = target as GameObject;
             if (go == null && target is Component) go = ((Component)target).gameObject;
-            if (go != null) go._keepOnLoad = true;
+            // As in Unity, only a root object is kept; a child is refused with a warning.
+            if (go != null && go.transform.parent == null) go._keepOnLoad = true;
+            else if (go != null) Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects.");
         }
 
         public static Object Instantiate(Object original)

@@ -26,7 +26,9 @@ public class MusicTests : GameTest
             Song song = new Song();
             song.SongName = "Title" + i;
             song.SongArtistName = "Artist" + i;
-            song.SongClip = AudioClip.Create("song" + i, 100 * (10 + i), 1, 100, false);
+            // The same clip asset in every load of the scene.
+            if (!_clips.ContainsKey("song" + i)) _clips["song" + i] = AudioClip.Create("song" + i, 100 * (10 + i), 1, 100, false);
+            song.SongClip = _clips["song" + i];
             playlist.SongsList.Add(song);
         }
         return playlist;
@@ -347,7 +349,8 @@ public class MusicTests : GameTest
     [Fact]
     public void TheMusicGoesOnAcrossAReloadThatKeepsTheSoundManager()
     {
-        Host.RegisterScene(1, "Menu", () => MenuObjects(3, false, false));
+        // The sound manager sits under another object of the scene.
+        Host.RegisterScene(1, "Menu", () => { MenuObjects(3, false, false); _sound.transform.SetParent(new GameObject("Managers").transform); });
         Application.LoadLevel(1);
         Host.Seconds(2f);
         SoundManagerScript kept = _sound;
@@ -405,7 +408,13 @@ public class MusicTests : GameTest
         // The advanced video settings on, so the run needs no camera.
         foreach (string setting in new string[] { "VideoSetting-AA", "VideoSetting-SSAO", "VideoSetting-MotionBlur" })
             PlayerPrefs.SetInt(setting, 1);
-        Host.RegisterScene(1, "Solo_Survival_Easy", () => MenuObjects(3, false, true, true));
+        // The music source is a child of the sound manager.
+        Host.RegisterScene(1, "Solo_Survival_Easy", () =>
+        {
+            MenuObjects(3, false, true, true);
+            _bgm = Child<AudioSource>(_sound.gameObject, "BGM");
+            Host.SetField(_sound, "_BGMSource", _bgm);
+        });
         Application.LoadLevel(1);
         Host.Seconds(2f);
         AudioSource keptSource = _bgm;
