@@ -46,7 +46,7 @@ public class X360GamePad
     private bool _tempGamePadConnectionState;
     /// <summary>
     /// Number of timed vibrations, started outside continuous mode, whose wait has not ended. It
-    /// decides whether to fall back to the previous forces.
+    /// decides whether to fall back to the forces of another one still running.
     /// </summary>
     private int _currentVibrationCallQueue;
 
@@ -922,10 +922,10 @@ public class X360GamePad
         // below is not touched in this branch.
         if (IsInContinuousVibration)//Checking if there is a continuous vibration before starting the simple vibration
         {
-            // Keep a continuous record that is already saved. When several timed vibrations
+            // Save only a continuous record, the one now current. When several timed vibrations
             // overlap a continuous one, a later call would otherwise save the earlier timed record
             // here, and the continuous forces could not be restored.
-            if (PreviousVData.Mode != Vibration_Mode.CONTINUOUS)
+            if (CurrentVData.Mode == Vibration_Mode.CONTINUOUS)
                 PreviousVData = CurrentVData;
 
             CurrentVData = VData;
@@ -971,14 +971,15 @@ public class X360GamePad
             // advance, and the motors keep the forces set above.
             yield return new WaitForSeconds(VData.Duration);
 
-            // Another timed vibration is still in flight (counter above 1), so the record saved
-            // before this call is re-applied instead of cutting the motors. Example: a 1 s call at
-            // 0.3, then a 0.2 s call at 0.8; when the 0.2 s ends the motors go back to 0.3.
-            if (PreviousVData.Mode == Vibration_Mode.SIMPLE && _currentVibrationCallQueue > 1)
+            // Another timed vibration is still in flight (counter above 1), so its forces are
+            // re-applied instead of cutting the motors: the record saved before this call while
+            // this one is current, else the later one now current. Example: a 1 s call at 0.3,
+            // then a 0.2 s call at 0.8; when the 0.2 s ends the motors go back to 0.3.
+            if (PreviousVData.Mode == Vibration_Mode.SIMPLE && _currentVibrationCallQueue > 1 && CurrentVData.Equals(VData))
             {
                 GamePad.SetVibration(Index, PreviousVData.ForceLeftRotor, PreviousVData.ForceRightRotor);
             }
-            else if (CurrentVData.Mode == Vibration_Mode.CONTINUOUS && IsInContinuousVibration)
+            else if ((CurrentVData.Mode == Vibration_Mode.CONTINUOUS && IsInContinuousVibration) || (CurrentVData.Mode == Vibration_Mode.SIMPLE && !CurrentVData.Equals(VData)))
             {
                 GamePad.SetVibration(Index, CurrentVData.ForceLeftRotor, CurrentVData.ForceRightRotor);
             }
@@ -993,9 +994,10 @@ public class X360GamePad
             if (_currentVibrationCallQueue < 0)
                 _currentVibrationCallQueue = 0;
             
-            // Reset after every branch. Once a timed vibration ends, CurrentVData reads NONE and
-            // ResumeVibration sends nothing until another vibration starts.
-            CurrentVData = new VibrationData(-2f, 0f, 0f, Vibration_Mode.NONE);
+            // Reset only while this vibration is the current record, so a continuous or later
+            // timed one started meanwhile stays current for ResumeVibration.
+            if (CurrentVData.Equals(VData))
+                CurrentVData = new VibrationData(-2f, 0f, 0f, Vibration_Mode.NONE);
         }
     }
 
@@ -1044,8 +1046,8 @@ public class X360GamePad
     //Resume the vibration previously paused
     public void ResumeVibration()
     {
-        // Uses whatever record is current. After a timed vibration finishes this is NONE, and
-        // nothing is sent.
+        // Uses whatever record is current. After the current timed vibration finishes this is
+        // NONE, and nothing is sent.
         if(EnableVibration && CurrentVData.Mode != Vibration_Mode.NONE)
             GamePad.SetVibration(Index, CurrentVData.ForceLeftRotor, CurrentVData.ForceRightRotor);
     }

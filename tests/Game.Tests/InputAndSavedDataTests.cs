@@ -124,6 +124,29 @@ public class InputAndSavedDataTests : GameTest
         Assert.Equal(new float[] { 0.4f, 0.6f }, GamePad.GetVibration(PlayerIndex.One));
         Host.Seconds(0.6f);
         Assert.Equal(new float[] { 0f, 0f }, GamePad.GetVibration(PlayerIndex.One));
+
+        // A short strong vibration ending under a longer weak one leaves the weak one's forces.
+        pad.Vibrate(0.2f, 0.9f, 0.9f);
+        Host.Frame();
+        pad.Vibrate(1f, 0.1f, 0.1f);
+        Host.Seconds(0.3f);
+        Assert.Equal(new float[] { 0.1f, 0.1f }, GamePad.GetVibration(PlayerIndex.One));
+        Host.Seconds(1f);
+
+        // A continuous vibration begun during a timed one is what a pause resumes after it.
+        pad.Vibrate(0.2f, 0.9f, 0.9f);
+        pad.VibrateContinuous(0.2f, 0.2f);
+        Host.Seconds(0.3f);
+        pad.PauseVibration();
+        pad.ResumeVibration();
+        Assert.Equal(new float[] { 0.2f, 0.2f }, GamePad.GetVibration(PlayerIndex.One));
+
+        // Restarted with new forces, it gets them back after a timed vibration over it.
+        pad.StopContinousVibration();
+        pad.VibrateContinuous(0.5f, 0.5f);
+        pad.Vibrate(0.2f, 0.9f, 0.9f);
+        Host.Seconds(0.3f);
+        Assert.Equal(new float[] { 0.5f, 0.5f }, GamePad.GetVibration(PlayerIndex.One));
     }
 
     [Fact]
