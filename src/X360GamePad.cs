@@ -666,10 +666,12 @@ public class X360GamePad
     //Check if left stick is used
     public void CheckLeftStick()
     {
-        // Copies the last snapshot into fields. They go stale until CheckGamepadState and this
-        // method run again.
+        // Copies the last snapshot into fields, with the angle and magnitude. They go stale until
+        // CheckGamepadState and this method run again.
         LeftStickX = GetLeftStickXValue();
         LeftStickY = GetLeftStickYValue();
+        CheckLeftStickAngle();
+        CheckLeftStickMagnitude();
     }
 
     //Get the value from the Left stick X axis
@@ -795,6 +797,8 @@ public class X360GamePad
     {
         RightStickX = GetRightStickXValue();
         RightStickY = GetRightStickYValue();
+        CheckRightStickAngle();
+        CheckRightStickMagnitude();
     }
 
     //Get the value from the Right stick X axis
@@ -806,11 +810,11 @@ public class X360GamePad
     //Get the value from the Right stick X axis and support DPad Left and Right while pressed. Left = -1.0f, Right = 1.0f
     public float GetRightStickXValuePlusDPad()
     {
-        // Here the override lasts only the single check in which the D-pad is PRESSED. On later
-        // frames the raw stick value is returned.
-        if (ButtonDPadLeft.CurrentState == XC_Buttons_State.PRESSED)
+        // As on the left stick, the D-pad overrides the stick once it is HELD, so on the first
+        // frame of a press the raw stick value is returned. Left wins when both are held.
+        if (ButtonDPadLeft.CurrentState == XC_Buttons_State.HELD)
             return -1.0f;
-        else if (ButtonDPadRight.CurrentState == XC_Buttons_State.PRESSED)
+        else if (ButtonDPadRight.CurrentState == XC_Buttons_State.HELD)
             return 1.0f;
         else
             return CurrentGamePadState.ThumbSticks.Right.X;
@@ -833,10 +837,10 @@ public class X360GamePad
     //Get the value from the Right stick Y axis and support DPad Down and Up while pressed. Down = -1.0f, Up = 1.0f
     public float GetRightStickYValuePlusDPad()
     {
-        // Same single-check override as the X axis. Down wins when both are pressed.
-        if (ButtonDPadDown.CurrentState == XC_Buttons_State.PRESSED)
+        // Same override as the X axis. Down wins when both are held.
+        if (ButtonDPadDown.CurrentState == XC_Buttons_State.HELD)
             return -1.0f;
-        else if (ButtonDPadUp.CurrentState == XC_Buttons_State.PRESSED)
+        else if (ButtonDPadUp.CurrentState == XC_Buttons_State.HELD)
             return 1.0f;
         else
             return CurrentGamePadState.ThumbSticks.Right.Y;

@@ -50,6 +50,15 @@ public class InputAndSavedDataTests : GameTest
             X360GamePad.XC_Buttons_State.RELEASED, X360GamePad.XC_Buttons_State.NOT_PRESSED }, seen);
         Assert.Equal(0.5f, pad.LeftStickX, 3);
         Assert.Equal(-0.75f, pad.LeftStickY, 3);
+        Assert.Equal(0.901f, pad.LeftStickMagnitude, 3);
+
+        // The right stick's angle follows the stick; the D-pad stands for it while held.
+        GamePad.SetStick(PlayerIndex.One, "Right", -0.6f, -0.6f);
+        GamePad.Press(PlayerIndex.One, "DPad_Left");
+        GamePad.Press(PlayerIndex.One, "DPad_Up");
+        Host.Frames(3);
+        Assert.True(pad.CheckIfCurrentRightAngleIsInAngleRange(220f, 230f));
+        Assert.Equal(new float[] { -1f, 1f }, new float[] { pad.GetRightStickXValuePlusDPad(), pad.GetRightStickYValuePlusDPad() });
     }
 
     [Fact]
