@@ -48,7 +48,8 @@ public class UIInputSpriteSwitchScript : MonoBehaviour {
 
     public void SwitchToKeyboard(PlayerIndex Index)
     {
-        _linkedAnimator.SetBool("GamePadIsConnected", false);
+        // The lost pad's slot is already empty: keyboard hints only when no pad is left.
+        CheckGamePadState();
     }
 
 }

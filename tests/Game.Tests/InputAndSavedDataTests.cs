@@ -94,6 +94,14 @@ public class InputAndSavedDataTests : GameTest
         Host.Frames(3);
         Assert.False(hints.GetBool("GamePadIsConnected"));
         Assert.Equal(new List<string> { "on One True", "off One False" }, events);
+
+        // With two pads, losing one keeps the pad hints.
+        GamePad.Connect(PlayerIndex.One);
+        GamePad.Connect(PlayerIndex.Two);
+        Host.Frames(2);
+        GamePad.Disconnect(PlayerIndex.Two);
+        Host.Frames(3);
+        Assert.True(hints.GetBool("GamePadIsConnected"));
     }
 
     [Fact]
