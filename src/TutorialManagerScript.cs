@@ -225,8 +225,8 @@ public class TutorialManagerScript : MonoBehaviour {
 
         _tempFloat = 0f;
         Xbox360ControllerManagerScript XCM = Xbox360ControllerManagerScript.Instance;
-        // This loop waits until Return or the A button is pressed. Each branch breaks out as soon
-        // as it sees the press.
+        // This loop waits until Return or the A button of either pad is pressed. Each branch breaks
+        // out as soon as it sees the press.
         while(_tempFloat < 1f) {
             if(Input.GetKeyDown(KeyCode.Return)) {
                 _tempFloat++;
@@ -238,7 +238,7 @@ public class TutorialManagerScript : MonoBehaviour {
                     break;
                 }
             }
-            else if(XCM.GamePadTwo != null) {
+            if(XCM.GamePadTwo != null) {
                 if(XCM.GamePadTwo.ButtonA.Pressed()) {
                     _tempFloat++;
                     break;
@@ -389,7 +389,7 @@ public class TutorialManagerScript : MonoBehaviour {
                     break;
                 }
             }
-            else if(XCM.GamePadTwo != null) {
+            if(XCM.GamePadTwo != null) {
                 if(XCM.GamePadTwo.ButtonA.Pressed()) {
                     _tempFloat++;
                     break;
