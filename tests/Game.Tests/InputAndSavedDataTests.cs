@@ -50,6 +50,15 @@ public class InputAndSavedDataTests : GameTest
             X360GamePad.XC_Buttons_State.RELEASED, X360GamePad.XC_Buttons_State.NOT_PRESSED }, seen);
         Assert.Equal(0.5f, pad.LeftStickX, 3);
         Assert.Equal(-0.75f, pad.LeftStickY, 3);
+        Assert.Equal(0.901f, pad.LeftStickMagnitude, 3);
+
+        // The right stick's angle follows the stick; the D-pad stands for it while held.
+        GamePad.SetStick(PlayerIndex.One, "Right", -0.6f, -0.6f);
+        GamePad.Press(PlayerIndex.One, "DPad_Left");
+        GamePad.Press(PlayerIndex.One, "DPad_Up");
+        Host.Frames(3);
+        Assert.True(pad.CheckIfCurrentRightAngleIsInAngleRange(220f, 230f));
+        Assert.Equal(new float[] { -1f, 1f }, new float[] { pad.GetRightStickXValuePlusDPad(), pad.GetRightStickYValuePlusDPad() });
     }
 
     [Fact]
@@ -85,6 +94,14 @@ public class InputAndSavedDataTests : GameTest
         Host.Frames(3);
         Assert.False(hints.GetBool("GamePadIsConnected"));
         Assert.Equal(new List<string> { "on One True", "off One False" }, events);
+
+        // With two pads, losing one keeps the pad hints.
+        GamePad.Connect(PlayerIndex.One);
+        GamePad.Connect(PlayerIndex.Two);
+        Host.Frames(2);
+        GamePad.Disconnect(PlayerIndex.Two);
+        Host.Frames(3);
+        Assert.True(hints.GetBool("GamePadIsConnected"));
     }
 
     [Fact]
@@ -124,6 +141,29 @@ public class InputAndSavedDataTests : GameTest
         Assert.Equal(new float[] { 0.4f, 0.6f }, GamePad.GetVibration(PlayerIndex.One));
         Host.Seconds(0.6f);
         Assert.Equal(new float[] { 0f, 0f }, GamePad.GetVibration(PlayerIndex.One));
+
+        // A short strong vibration ending under a longer weak one leaves the weak one's forces.
+        pad.Vibrate(0.2f, 0.9f, 0.9f);
+        Host.Frame();
+        pad.Vibrate(1f, 0.1f, 0.1f);
+        Host.Seconds(0.3f);
+        Assert.Equal(new float[] { 0.1f, 0.1f }, GamePad.GetVibration(PlayerIndex.One));
+        Host.Seconds(1f);
+
+        // A continuous vibration begun during a timed one is what a pause resumes after it.
+        pad.Vibrate(0.2f, 0.9f, 0.9f);
+        pad.VibrateContinuous(0.2f, 0.2f);
+        Host.Seconds(0.3f);
+        pad.PauseVibration();
+        pad.ResumeVibration();
+        Assert.Equal(new float[] { 0.2f, 0.2f }, GamePad.GetVibration(PlayerIndex.One));
+
+        // Restarted with new forces, it gets them back after a timed vibration over it.
+        pad.StopContinousVibration();
+        pad.VibrateContinuous(0.5f, 0.5f);
+        pad.Vibrate(0.2f, 0.9f, 0.9f);
+        Host.Seconds(0.3f);
+        Assert.Equal(new float[] { 0.5f, 0.5f }, GamePad.GetVibration(PlayerIndex.One));
     }
 
     [Fact]
