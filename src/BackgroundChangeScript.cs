@@ -75,9 +75,8 @@ public class BackgroundChangeScript : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        // Each press starts another coroutine. blend is never reset, so once it has reached 1, a
-        // later press writes _Blend once and goes straight to the texture writes.
-        if (Input.GetKeyDown(KeyCode.A))
+        // A press starts the blend to the next sky; a press while one is running is ignored.
+        if (Input.GetKeyDown(KeyCode.A) && blend == 0)
         {
             StartCoroutine(SwitchSkybox());
         }
@@ -108,11 +107,15 @@ public class BackgroundChangeScript : MonoBehaviour
         _mySkybox.SetTexture("_RightTex", _skyboxNormalRight);
         _mySkybox.SetTexture("_LeftTex", _skyboxNormalLeft);
 
-        _mySkybox.SetTexture("_FrontTex", _skyboxHardFront);
-        _mySkybox.SetTexture("_BackTex", _skyboxHardBack);
-        _mySkybox.SetTexture("_UpTex", _skyboxHardUp);
-        _mySkybox.SetTexture("_DownTex", _skyboxHardDown);
-        _mySkybox.SetTexture("_RightTex", _skyboxHardRight);
-        _mySkybox.SetTexture("_LeftTex", _skyboxHardLeft);
+        _mySkybox.SetTexture("_FrontTex2", _skyboxHardFront);
+        _mySkybox.SetTexture("_BackTex2", _skyboxHardBack);
+        _mySkybox.SetTexture("_UpTex2", _skyboxHardUp);
+        _mySkybox.SetTexture("_DownTex2", _skyboxHardDown);
+        _mySkybox.SetTexture("_RightTex2", _skyboxHardRight);
+        _mySkybox.SetTexture("_LeftTex2", _skyboxHardLeft);
+
+        // The first slots now hold the sky reached, so the blend starts again from them.
+        blend = 0;
+        _mySkybox.SetFloat("_Blend", blend);
     }
 }

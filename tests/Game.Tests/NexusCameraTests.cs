@@ -350,8 +350,10 @@ public class NexusCameraTests : GameTest
         Host.Seconds(1.5f);
         Assert.InRange(sky.GetFloat("_Blend"), 0.3f, 0.7f);
         Host.Seconds(2f);
-        Assert.True(sky.GetFloat("_Blend") >= 1f);
-        Assert.Same(hard, sky.GetTexture("_FrontTex"));
+        // The normal sky reached is now the first, the hard one the next, and the blend starts again.
+        Assert.Same(normal, sky.GetTexture("_FrontTex"));
+        Assert.Same(hard, sky.GetTexture("_FrontTex2"));
+        Assert.Equal(0f, sky.GetFloat("_Blend"));
 
         // 30 degrees a second around the vertical axis.
         Assert.InRange(planet.transform.eulerAngles.y, 30f * Time.time - 1f, 30f * Time.time + 1f);
