@@ -310,23 +310,26 @@ public class WorkShopManagerScript : MonoBehaviour
 				_currentWS = _nextWS;
 				// Previous and current are taken out so they cannot be picked as next. The list
 				// must then still hold at least one other segment.
+				bool previousWasInvokable = false;
+				bool currentWasInvokable = false;
 				if(_previousWS != null)
 				{
-					InvokableWSScriptList.Remove(_previousWS);
+					previousWasInvokable = InvokableWSScriptList.Remove(_previousWS);
 				}
 				if(_currentWS != null)
 				{
-					InvokableWSScriptList.Remove(_currentWS);
+					currentWasInvokable = InvokableWSScriptList.Remove(_currentWS);
 				}
 				_nextWSIndex = UnityEngine.Random.Range(0,InvokableWSScriptList.Count);
 				_nextWS = InvokableWSScriptList[_nextWSIndex];
 				// Adding them back only after the pick keeps _nextWSIndex valid, because Add
-				// appends at the end and does not shift earlier indices.
-				if(_previousWS != null)
+				// appends at the end and does not shift earlier indices. Only those that were in
+				// the list go back, so a timed removal holds.
+				if(previousWasInvokable)
 				{
 					InvokableWSScriptList.Add(_previousWS);
 				}
-				if(_currentWS != null)
+				if(currentWasInvokable)
 				{
 					InvokableWSScriptList.Add(_currentWS);
 				}
@@ -360,24 +363,27 @@ public class WorkShopManagerScript : MonoBehaviour
 			_currentWSIndex = _nextWSIndex;
 			_previousWS = _currentWS;
 			_currentWS = _nextWS;
+			bool previousWasInvokable = false;
+			bool currentWasInvokable = false;
 			if(_previousWS != null)
 			{
-				InvokableWSScriptList.Remove(_previousWS);
+				previousWasInvokable = InvokableWSScriptList.Remove(_previousWS);
 			}
 			if(_currentWS != null)
 			{
-				InvokableWSScriptList.Remove(_currentWS);
+				currentWasInvokable = InvokableWSScriptList.Remove(_currentWS);
 			}	
 			_nextWSIndex = GetRandomWSByWeight();
 			_nextWS = InvokableWSScriptList[_nextWSIndex];
 			// Each pick lowers the segment's weight by 10, so it comes up less often. The lowered
 			// weight is saved for this game setting.
 			_nextWS.DecreaseWeight(10);
-			if(_previousWS != null)
+			// Only those that were in the list go back, so a timed removal holds.
+			if(previousWasInvokable)
 			{
 				InvokableWSScriptList.Add(_previousWS);
 			}
-			if(_currentWS != null)
+			if(currentWasInvokable)
 			{
 				InvokableWSScriptList.Add(_currentWS);
 			}
@@ -544,7 +550,8 @@ public class WorkShopManagerScript : MonoBehaviour
 
 	/// <summary>
 	/// After removal, the segment and its orbs are hidden only if it was not added back during the
-	/// 10-second wait.
+	/// 10-second wait and is not still in play (previous, current or next): placement hides those
+	/// itself once they pass.
 	/// </summary>
 	public IEnumerator RemoveWSInInvokableListOnMaximumTime(int WSIndex,float time)
 	{
@@ -553,7 +560,7 @@ public class WorkShopManagerScript : MonoBehaviour
 		{
 			_invokableWSScriptList.Remove(WorkShopScriptList[WSIndex]);
 			yield return new WaitForSeconds(10);
-			if(!_invokableWSScriptList.Contains(WorkShopScriptList[WSIndex]))
+			if(!_invokableWSScriptList.Contains(WorkShopScriptList[WSIndex]) && WorkShopScriptList[WSIndex] != _previousWS && WorkShopScriptList[WSIndex] != _currentWS && WorkShopScriptList[WSIndex] != _nextWS)
 			{
 				WorkShopScriptList[WSIndex].gameObject.SetActive(false);
 				if(_gameManager.GameplayManager.CurrentGameMode == GameplayManagerScript.Current_Game_Mode.COLLECT)

@@ -105,6 +105,30 @@ public class RunTests : GameTest
     }
 
     [Fact]
+    public void AWorkshopRemovedWhileInPlayStaysUntilItLeavesAndComesNoMore()
+    {
+        Random.InitState(1);
+        RunScene s = RunScene.Build(SOLO, SURVIVAL, 4);
+        // Workshop 0, 80 units long, leaves the picks 1 s in, while it is the next one (the first).
+        WorkShopScript w = s.Workshops[0];
+        w.LoadingWSTrigger.transform.localPosition = new Vector3(0f, 75f, 0f);
+        w.NextWorkShopPosition.localPosition = new Vector3(0f, 80f, 0f);
+        w.StageList.Add(new WorkShopStage { Type = WorkShopStage.StageType.INVOKE, Time = 0f });
+        w.StageList.Add(new WorkShopStage { Type = WorkShopStage.StageType.REMOVE, Time = 1f });
+        Host.Frames(15);
+        Assert.True(w.gameObject.activeSelf);
+        // Still not reached 12 s in, it stays; the others follow it, and once it has passed it is
+        // gone and picked no more.
+        Host.Seconds(12f);
+        Assert.True(w.gameObject.activeSelf);
+        Host.Seconds(28f);
+        Assert.DoesNotContain(w, s.WSM.InvokableWSScriptList);
+        Assert.False(w.gameObject.activeSelf);
+        Assert.True(s.Workshops.Exists(o => o.gameObject.activeSelf && o.transform.position.y > w.transform.position.y + 80f));
+        Assert.Empty(Host.Exceptions);
+    }
+
+    [Fact]
     public void PauseStopsTheRunAndResumes()
     {
         RunScene s = RunScene.Build(SOLO, SURVIVAL, 3);
