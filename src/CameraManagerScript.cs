@@ -38,12 +38,12 @@ public class CameraManagerScript : MonoBehaviour
         CCRadialBlurScript.center = Position;
         // iTween calls TweenRadialBlurAmount by name on this GameObject, so renaming that method
         // silently stops the update.
-        iTween.ValueTo(gameObject, iTween.Hash("from", CCRadialBlurScript.amount, "to", Max, "time", Duration, "onupdate", "TweenRadialBlurAmount"));
+        iTween.ValueTo(gameObject, iTween.Hash("from", CCRadialBlurScript.amount, "to", Max, "time", Duration / 2, "onupdate", "TweenRadialBlurAmount"));
 
-        // Both tweens last Duration but start Duration/2 apart. With Duration 1, the rise runs 0–1
-        // s and the fall runs 0.5–1.5 s, while the blur is disabled at 1 s.
+        // Each tween lasts Duration/2, one after the other. With Duration 1, the rise runs 0–0.5 s
+        // and the fall runs 0.5–1 s, when the blur is disabled.
         yield return new WaitForSeconds(Duration / 2);
-        iTween.ValueTo(gameObject, iTween.Hash("from", CCRadialBlurScript.amount, "to", 0.0f, "time", Duration, "onupdate", "TweenRadialBlurAmount"));
+        iTween.ValueTo(gameObject, iTween.Hash("from", CCRadialBlurScript.amount, "to", 0.0f, "time", Duration / 2, "onupdate", "TweenRadialBlurAmount"));
 
         yield return new WaitForSeconds(Duration / 2);
         CCRadialBlurScript.enabled = false;

@@ -298,7 +298,6 @@ public class DashingBlockScript : EnvironnementOjectScript
 				ParticlePlaygroundScript.gameObject.SetActive(true);
 				BlockObject.renderer.enabled = false;
 				_particleAnimator.SetTrigger("LaunchAnim");
-				_gameManager.SoundManager.PlayDashingBlockDestruction();
 			}
 			_isActive = false;
 		}

@@ -244,7 +244,7 @@ public class FusionBlocksScript: EnvironnementOjectScript
 			iTween.PutOnPath(_block1, path, StartProgressionBlock1);
 			
 			// The first leg heads to NextPosition. After that, GoBackwardBlock1 reads the same
-			// field to choose each later leg.
+			// field and heads to the other point.
 			if(NextPositionBlock1 == 0)
 				iTween.MoveTo(_block1, 
 				              iTween.Hash("position", PositionsBlock1[0].localPosition, 
@@ -428,7 +428,7 @@ public class FusionBlocksScript: EnvironnementOjectScript
 		if(_nextPositionBlock1 == 0)
 		{
 			iTween.MoveTo(_block1, 
-			              iTween.Hash("position", PositionsBlock1[0].localPosition,
+			              iTween.Hash("position", PositionsBlock1[1].localPosition,
 			            		      "speed", _tempSpeed,
 			            		      "oncomplete", "GoBackwardBlock1",
 			            		      "oncompletetarget", this.gameObject,
@@ -439,7 +439,7 @@ public class FusionBlocksScript: EnvironnementOjectScript
 		else if(_nextPositionBlock1 == 1)
 		{
 			iTween.MoveTo(_block1, 
-			              iTween.Hash("position", PositionsBlock1[1].localPosition,
+			              iTween.Hash("position", PositionsBlock1[0].localPosition,
 			            		      "speed", _tempSpeed,
 			            		      "oncomplete", "GoBackwardBlock1",
 			            		      "oncompletetarget", this.gameObject,
@@ -459,7 +459,7 @@ public class FusionBlocksScript: EnvironnementOjectScript
 		if(_nextPositionBlock2 == 0)
 		{
 			iTween.MoveTo(_block2,
-			              iTween.Hash("position", PositionsBlock2[0].localPosition,
+			              iTween.Hash("position", PositionsBlock2[1].localPosition,
 			            		      "speed",_tempSpeed,
 			            		      "oncomplete", "GoBackwardBlock2",
 			            		      "oncompletetarget", this.gameObject,
@@ -470,7 +470,7 @@ public class FusionBlocksScript: EnvironnementOjectScript
 		else if(_nextPositionBlock2 == 1)
 		{
 			iTween.MoveTo(_block2,
-			              iTween.Hash("position", PositionsBlock2[1].localPosition,
+			              iTween.Hash("position", PositionsBlock2[0].localPosition,
 			            		      "speed",_tempSpeed,
 			            		      "oncomplete", "GoBackwardBlock2",
 			            		      "oncompletetarget", this.gameObject,

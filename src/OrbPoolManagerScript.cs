@@ -114,6 +114,7 @@ public class OrbPoolManagerScript : MonoBehaviour
         _orbItemList[_orbItemList.Count - 1].Type = OrbPosition.Type;
         _orbItemList[_orbItemList.Count - 1].Colour = OrbPosition.Colour;
         _orbItemList[_orbItemList.Count - 1].OrbTransform.SetParent(transform);
+        _orbItemList[_orbItemList.Count - 1].OrbTransform.localEulerAngles = new Vector3(0f, 0f, -45f);
         _orbItemList[_orbItemList.Count - 1].CurrentWSIndex = WS;
         _orbItemList[_orbItemList.Count - 1].GameManager = _gameManager;
         _orbItemList[_orbItemList.Count - 1].XCM = Xbox360ControllerManagerScript.Instance;
