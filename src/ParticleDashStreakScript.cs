@@ -96,8 +96,7 @@ public class ParticleDashStreakScript : ParticleScript {
 		
 		if (Follow)
 		{
-			// Following lasts for the Playground LifeTime of the base class, not for MyLifeTime.
-			StartCoroutine(ExecuteFollow(NewTransform));
+			StartCoroutine(ExecuteFollow(NewTransform, MyLifeTime));
 		}
 		
 		yield return new WaitForSeconds(MyLifeTime);

@@ -437,8 +437,8 @@ public class ParticleManagerScript : MonoBehaviour {
 
             TempStreak.StartCoroutine(TempStreak.EmitParticle(PlayerTransform, Rotation, NewGradient, 1f, PlayerID, false, false));
 
-            // The overflow streak is destroyed at the same 1 second as its reparenting. Whichever
-            // runs first decides whether it ever returns to the folder.
+            // The overflow streak is destroyed at the same 1 second as its reparenting, which
+            // then skips it.
             StartCoroutine(InitializeParticleParent(TempParticle, _dashStreakParticleFolder, 1f));
 
             Destroy(newObject, 1f);
@@ -1203,7 +1203,11 @@ public class ParticleManagerScript : MonoBehaviour {
     {
         yield return new WaitForSeconds(InitTime);
 
-        TargetParticle.ParticleTransform.SetParent(Parent);
-        TargetParticle.gameObject.SetActive(false);
+        // An overflow streak is destroyed at the same second; then there is nothing to put back.
+        if (TargetParticle != null)
+        {
+            TargetParticle.ParticleTransform.SetParent(Parent);
+            TargetParticle.gameObject.SetActive(false);
+        }
     }
 }

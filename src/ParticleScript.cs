@@ -153,7 +153,7 @@ public class ParticleScript : MonoBehaviour {
 
 		if(Follow)
 		{
-			StartCoroutine(ExecuteFollow(NewTransform));
+			StartCoroutine(ExecuteFollow(NewTransform, LifeTime));
 		}
 		
 		// Disabling the object also ends any follow coroutine started on it.
@@ -198,7 +198,7 @@ public class ParticleScript : MonoBehaviour {
 		
 		if(Follow)
 		{
-			StartCoroutine(ExecuteFollow(NewTransform));
+			StartCoroutine(ExecuteFollow(NewTransform, LifeTime));
 		}
 		
 		yield return new WaitForSeconds(LifeTime);
@@ -243,7 +243,7 @@ public class ParticleScript : MonoBehaviour {
 
 		if(Follow)
 		{
-			StartCoroutine(ExecuteFollow(NewTransform));
+			StartCoroutine(ExecuteFollow(NewTransform, MyLifeTime));
 		}
 		
 		yield return new WaitForSeconds(MyLifeTime);
@@ -323,7 +323,7 @@ public class ParticleScript : MonoBehaviour {
 		
 		if(Follow)
 		{
-			StartCoroutine(ExecuteFollow(NewTransform));
+			StartCoroutine(ExecuteFollow(NewTransform, LifeTime));
 		}
 	}
 
@@ -336,13 +336,13 @@ public class ParticleScript : MonoBehaviour {
 		}
 	}
 
-	public IEnumerator ExecuteFollow(Transform PlayerTrasform)
+	public IEnumerator ExecuteFollow(Transform PlayerTrasform, float FollowTime)
 	{
-		// Real time ignores Time.timeScale, so following lasts LifeTime real seconds even when
+		// Real time ignores Time.timeScale, so following lasts FollowTime real seconds even when
 		// WaitForSeconds is slowed.
 		SavedTime = Time.realtimeSinceStartup;
 
-		while (Time.realtimeSinceStartup - SavedTime < LifeTime) 
+		while (Time.realtimeSinceStartup - SavedTime < FollowTime) 
 		{
 			// Only position is copied. The rotation stays as set at emit.
 			_particleTransform.position = PlayerTrasform.position;

@@ -247,6 +247,17 @@ public class ParticleTests : GameTest
         foreach (string pool in new string[] { "_fusionCall", "_fusion", "_breakFusion", "_colourChange", "_octahedronTaken", "_shipDestruction" })
             foreach (Transform child in _folders[pool]) Assert.False(child.gameObject.activeSelf, pool);
         Assert.Empty(Host.Exceptions);
+
+        // An effect given its own lifetime, with no Playground, follows its ship for that long.
+        ParticleScript own = Make<ParticleScript>("Own");
+        own.StartCoroutine(own.EmitParticle(_one.ShipTransform, Vector3.zero, _one.GetGradient(), 2f, true));
+        Host.Seconds(1.5f);
+        _one.ShipTransform.position = new Vector3(-1, 2, 0);
+        Host.Frame();
+        Assert.Equal(new Vector3(-1, 2, 0), own.ParticleTransform.position);
+        Host.Seconds(0.6f);
+        Assert.False(own.gameObject.activeSelf);
+        Assert.Empty(Host.Exceptions);
     }
 
     [Fact]
