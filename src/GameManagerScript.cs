@@ -12,8 +12,7 @@ public class GameManagerScript : Singleton<GameManagerScript>
     private static GameManagerScript _instance;
 
     /// <summary>
-    /// Declaration order sets the build index used by LoadLevel(Scene), so reordering changes which
-    /// scene loads.
+    /// The scenes LoadLevel(Scene) loads, each at its build index in the game.
     /// </summary>
     public enum Scene
     {
@@ -449,115 +448,115 @@ public class GameManagerScript : Singleton<GameManagerScript>
 
     public void LoadLevel(Scene TargetScene)
     {
-        // Each case uses the enum's position as the build index, from MAIN_MENU at 0 to
-        // COOP_SURVIVAL_NEXUS at 8. Only the first two cases go through the loading coroutine; the
-        // rest load synchronously.
+        // The build indexes are those of the game: the main menu at 1, and each run at its
+        // GameplayManagerScript.Scene_Name + 2, as SceneAccessButtonUIScript loads them. Only the
+        // first two cases go through the loading coroutine; the rest load synchronously.
         switch (TargetScene)
         {
             case Scene.MAIN_MENU:
 
-                StartCoroutine(DisplayLoadScreen(0));
+                StartCoroutine(DisplayLoadScreen(1));
                 break;
 
             case Scene.SOLO_SURVIVAL_EASY:
 
-                StartCoroutine(DisplayLoadScreen(1));
+                StartCoroutine(DisplayLoadScreen(2));
                 break;
 
             case Scene.SOLO_SURVIVAL_NORMAL:
 
-                Application.LoadLevel(2);
+                Application.LoadLevel(3);
                 break;
             case Scene.SOLO_SURVIVAL_HARD:
 
-                Application.LoadLevel(3);
+                Application.LoadLevel(4);
                 break;
             case Scene.SOLO_SURVIVAL_NEXUS:
 
-                Application.LoadLevel(4);
+                Application.LoadLevel(5);
                 break;
             case Scene.COOP_SURVIVAL_EASY:
 
-                Application.LoadLevel(5);
+                Application.LoadLevel(14);
                 break;
             case Scene.COOP_SURVIVAL_NORMAL:
 
-                Application.LoadLevel(6);
+                Application.LoadLevel(15);
                 break;
             case Scene.COOP_SURVIVAL_HARD:
 
-                Application.LoadLevel(7);
+                Application.LoadLevel(16);
                 break;
             case Scene.COOP_SURVIVAL_NEXUS:
 
-                Application.LoadLevel(8);
+                Application.LoadLevel(17);
                 break;
         }
     }
 
     public void LoadLevel(GameplayManagerScript.Current_Game_Type Type, GameplayManagerScript.Current_Game_Mode Mode, GameplayManagerScript.Current_Game_Difficulty Difficulty)
     {
-        // The build index is 1 + 12 for COOP + 0, 4 or 8 for SURVIVAL, COLLECT or LIFE_COUNT + 0
-        // to 3 for EASY to NEXUS. For example, COOP, COLLECT, HARD gives 1 + 12 + 4 + 2 = 19.
-        // Build settings must keep scenes 1 to 24 in this order. Combinations not listed here load
-        // nothing.
+        // The build index is 2 + 12 for COOP + 0, 4 or 8 for SURVIVAL, COLLECT or LIFE_COUNT + 0
+        // to 3 for EASY to NEXUS, after the intro (0) and the main menu (1). For example, COOP,
+        // COLLECT, HARD gives 2 + 12 + 4 + 2 = 20. Build settings must keep scenes 2 to 25 in this
+        // order. Combinations not listed here load nothing.
         if (Type == GameplayManagerScript.Current_Game_Type.SOLO)
         {           
             if (Mode == GameplayManagerScript.Current_Game_Mode.SURVIVAL)
             {
                 if (Difficulty == GameplayManagerScript.Current_Game_Difficulty.EASY)
                 {
-                    DisplayLoadScreenAndLoadLevel(1);
+                    DisplayLoadScreenAndLoadLevel(2);
                 }
                 else if (Difficulty == GameplayManagerScript.Current_Game_Difficulty.NORMAL)
                 {
-                    DisplayLoadScreenAndLoadLevel(2);
+                    DisplayLoadScreenAndLoadLevel(3);
                 }
                 else if (Difficulty == GameplayManagerScript.Current_Game_Difficulty.HARD)
                 {
-                    DisplayLoadScreenAndLoadLevel(3);
+                    DisplayLoadScreenAndLoadLevel(4);
                 }
                 else if (Difficulty == GameplayManagerScript.Current_Game_Difficulty.NEXUS)
                 {
-                    DisplayLoadScreenAndLoadLevel(4);
+                    DisplayLoadScreenAndLoadLevel(5);
                 }
             }
             if (Mode == GameplayManagerScript.Current_Game_Mode.COLLECT)
             {
                 if (Difficulty == GameplayManagerScript.Current_Game_Difficulty.EASY)
                 {
-                    DisplayLoadScreenAndLoadLevel(5);
+                    DisplayLoadScreenAndLoadLevel(6);
                 }
                 else if (Difficulty == GameplayManagerScript.Current_Game_Difficulty.NORMAL)
                 {
-                    DisplayLoadScreenAndLoadLevel(6);
+                    DisplayLoadScreenAndLoadLevel(7);
                 }
                 else if (Difficulty == GameplayManagerScript.Current_Game_Difficulty.HARD)
                 {
-                    DisplayLoadScreenAndLoadLevel(7);
+                    DisplayLoadScreenAndLoadLevel(8);
                 }
                 else if (Difficulty == GameplayManagerScript.Current_Game_Difficulty.NEXUS)
                 {
-                    DisplayLoadScreenAndLoadLevel(8);
+                    DisplayLoadScreenAndLoadLevel(9);
                 }
             }
             if (Mode == GameplayManagerScript.Current_Game_Mode.LIFE_COUNT)
             {
                 if (Difficulty == GameplayManagerScript.Current_Game_Difficulty.EASY)
                 {
-                    DisplayLoadScreenAndLoadLevel(9);
+                    DisplayLoadScreenAndLoadLevel(10);
                 }
                 else if (Difficulty == GameplayManagerScript.Current_Game_Difficulty.NORMAL)
                 {
-                    DisplayLoadScreenAndLoadLevel(10);
+                    DisplayLoadScreenAndLoadLevel(11);
                 }
                 else if (Difficulty == GameplayManagerScript.Current_Game_Difficulty.HARD)
                 {
-                    DisplayLoadScreenAndLoadLevel(11);
+                    DisplayLoadScreenAndLoadLevel(12);
                 }
                 else if (Difficulty == GameplayManagerScript.Current_Game_Difficulty.NEXUS)
                 {
-                    DisplayLoadScreenAndLoadLevel(12);
+                    DisplayLoadScreenAndLoadLevel(13);
                 }
             }
         }
@@ -567,57 +566,57 @@ public class GameManagerScript : Singleton<GameManagerScript>
             {
                 if (Difficulty == GameplayManagerScript.Current_Game_Difficulty.EASY)
                 {
-                    DisplayLoadScreenAndLoadLevel(13);
+                    DisplayLoadScreenAndLoadLevel(14);
                 }
                 else if (Difficulty == GameplayManagerScript.Current_Game_Difficulty.NORMAL)
                 {
-                    DisplayLoadScreenAndLoadLevel(14);
+                    DisplayLoadScreenAndLoadLevel(15);
                 }
                 else if (Difficulty == GameplayManagerScript.Current_Game_Difficulty.HARD)
                 {
-                    DisplayLoadScreenAndLoadLevel(15);
+                    DisplayLoadScreenAndLoadLevel(16);
                 }
                 else if (Difficulty == GameplayManagerScript.Current_Game_Difficulty.NEXUS)
                 {
-                    DisplayLoadScreenAndLoadLevel(16);
+                    DisplayLoadScreenAndLoadLevel(17);
                 }
             }
             if (Mode == GameplayManagerScript.Current_Game_Mode.COLLECT)
             {
                 if (Difficulty == GameplayManagerScript.Current_Game_Difficulty.EASY)
                 {
-                    DisplayLoadScreenAndLoadLevel(17);
+                    DisplayLoadScreenAndLoadLevel(18);
                 }
                 else if (Difficulty == GameplayManagerScript.Current_Game_Difficulty.NORMAL)
                 {
-                    DisplayLoadScreenAndLoadLevel(18);
+                    DisplayLoadScreenAndLoadLevel(19);
                 }
                 else if (Difficulty == GameplayManagerScript.Current_Game_Difficulty.HARD)
                 {
-                    DisplayLoadScreenAndLoadLevel(19);
+                    DisplayLoadScreenAndLoadLevel(20);
                 }
                 else if (Difficulty == GameplayManagerScript.Current_Game_Difficulty.NEXUS)
                 {
-                    DisplayLoadScreenAndLoadLevel(20);
+                    DisplayLoadScreenAndLoadLevel(21);
                 }
             }
             if (Mode == GameplayManagerScript.Current_Game_Mode.LIFE_COUNT)
             {
                 if (Difficulty == GameplayManagerScript.Current_Game_Difficulty.EASY)
                 {
-                    DisplayLoadScreenAndLoadLevel(21);
+                    DisplayLoadScreenAndLoadLevel(22);
                 }
                 else if (Difficulty == GameplayManagerScript.Current_Game_Difficulty.NORMAL)
                 {
-                    DisplayLoadScreenAndLoadLevel(22);
+                    DisplayLoadScreenAndLoadLevel(23);
                 }
                 else if (Difficulty == GameplayManagerScript.Current_Game_Difficulty.HARD)
                 {
-                    DisplayLoadScreenAndLoadLevel(23);
+                    DisplayLoadScreenAndLoadLevel(24);
                 }
                 else if (Difficulty == GameplayManagerScript.Current_Game_Difficulty.NEXUS)
                 {
-                    DisplayLoadScreenAndLoadLevel(24);
+                    DisplayLoadScreenAndLoadLevel(25);
                 }
             }
         }

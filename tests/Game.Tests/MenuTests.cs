@@ -443,8 +443,10 @@ public class MenuTests : GameTest
     [Fact]
     public void LoadingFadingAndQuitting()
     {
-        Host.RegisterScene(1, "Level1", delegate { new GameObject("Level1"); });
-        Host.RegisterScene(2, "Level2", delegate { new GameObject("Level2"); });
+        // The game's build: the main menu at 1, each run at its Scene_Name + 2.
+        Host.RegisterScene(1, "Main_Menu", delegate { new GameObject("Menu"); });
+        Host.RegisterScene(2, "Solo_Survival_Easy", delegate { new GameObject("SoloSurvivalEasy"); });
+        Host.RegisterScene(14, "Coop_Survival_Easy", delegate { new GameObject("CoopSurvivalEasy"); });
         Animator sign = null, black = null, intro = null, introCam = null;
         Text introText = null;
         Scene(GameType.MENU, () =>
@@ -477,8 +479,8 @@ public class MenuTests : GameTest
         // A load shows the sign and locks the menus (a button under them does not fire); a second load is refused; the scene comes 6 s later.
         Button options = Btn("Options");
         options.transform.SetParent(_ui.MenuRootCanvas.transform);
+        _gm.LoadLevel(GameType.SOLO, Mode.SURVIVAL, GameplayManagerScript.Current_Game_Difficulty.EASY);
         _gm.DisplayLoadScreenAndLoadLevel(1);
-        _gm.DisplayLoadScreenAndLoadLevel(2);
         Assert.True(sign.gameObject.activeSelf);
         Assert.Equal("Show", sign.LastTrigger);
         Assert.False(_ui.MenuRootCanvas.interactable);
@@ -488,10 +490,16 @@ public class MenuTests : GameTest
         _ui.HideLoadScreen();
         Assert.Equal("Reduce", sign.LastTrigger);
         Host.Seconds(5.5f);
-        Assert.Null(GameObject.Find("Level1"));
+        Assert.Null(GameObject.Find("SoloSurvivalEasy"));
         Host.Seconds(1f);
-        Assert.NotNull(GameObject.Find("Level1"));
-        Assert.Null(GameObject.Find("Level2"));
+        Assert.NotNull(GameObject.Find("SoloSurvivalEasy"));
+        Assert.Null(GameObject.Find("Menu"));
+
+        // The other entry loads coop survival easy at its own index.
+        Scene(GameType.MENU);
+        _gm.LoadLevel(GameManagerScript.Scene.COOP_SURVIVAL_EASY);
+        Host.Frame();
+        Assert.Equal("Coop_Survival_Easy", Application.loadedLevelName);
     }
 
     [Fact]
