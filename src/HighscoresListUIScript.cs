@@ -87,18 +87,15 @@ public class HighscoresListUIScript : MonoBehaviour { // Script to manage list o
 	{
 		_gameManager = GameManagerScript.Instance;
 		_XCMScript = Xbox360ControllerManagerScript.Instance;
-		_gameManager.SteamworksManager.LinkedHighscoreUIList = this;
 		_linkedGridLayout = GetComponent<GridLayoutGroup>();
 		_currentType = GameplayManagerScript.Current_Game_Type.SOLO;
 		_currentHSFilter = HighscoresListUIScript.HighScore_Filter.LOCAL;
-		_gameManager.SteamworksManager.PageChangeBooleansToFalse();
 		_changePageButtons.SetActive(false);
-		// Reloads the list whenever the highscores manager reports that its scores are
-		// initialized.
-		_gameManager.HighScoresManager.OnHighscoreInitialized += GetCurrentSelectedHighscoreParamsAndUpdate;
 
 		if (_gameManager.SteamworksManager != null)
 		{
+			_gameManager.SteamworksManager.LinkedHighscoreUIList = this;
+			_gameManager.SteamworksManager.PageChangeBooleansToFalse();
 			if (SteamManager.Initialized == true)
 			{
 				if (_loadingHighscoresAnimator.GetComponent<CanvasGroup>() != null)
@@ -113,6 +110,9 @@ public class HighscoresListUIScript : MonoBehaviour { // Script to manage list o
 
 	void OnEnable ()
 	{
+		// Reloads the list whenever the highscores manager reports that its scores are
+		// initialized. Added on each enable, as OnDisable removes it.
+		_gameManager.HighScoresManager.OnHighscoreInitialized += GetCurrentSelectedHighscoreParamsAndUpdate;
 		Initialize();
 	}
 

@@ -26,7 +26,7 @@ public class HighscoresTests : GameTest
     private int[] _details;
 
     // A scene's managers (a run when SOLO or COOP) with the highscores screen, as the menu and the pause menu hold it.
-    private void Scene(T type, M mode = M.SURVIVAL, D difficulty = D.EASY)
+    private void Scene(T type, M mode = M.SURVIVAL, D difficulty = D.EASY, bool steam = true)
     {
         foreach (string v in new string[] { "AA", "SSAO", "MotionBlur" }) PlayerPrefs.SetInt("VideoSetting-" + v, 1);
         Host.Build(() =>
@@ -35,7 +35,7 @@ public class HighscoresTests : GameTest
             _gp = Make<GameplayManagerScript>("Gameplay", "_currentGameType", type, "_currentGameMode", mode, "_currentGameDifficulty", difficulty);
             _pm = Make<ParametersManagerScript>("Parameters", "_colourList", new List<Color>(new Color[8]));
             _hsm = Make<HighScoresManagerScript>("HighScores");
-            _steam = Make<SteamworksManagerScript>("Steamworks");
+            _steam = steam ? Make<SteamworksManagerScript>("Steamworks") : null;
             _im = Make<InterfaceManagerScript>("Interface", "_pauseMenuAnimator", Make<Animator>("Pause"), "_newRecordHintAnimator", _recordHint = Make<Animator>("Record"),
                 "_transitionBlackPanelAnimator", Make<Animator>("Black"), "_HUDAnimator", Make<Animator>("HUD"), "_setToDefaultScreenText", Make<Text>("Default"),
                 "_pointsIncrementText", new List<Text> { Make<Text>("Points") }, "_pointsIncrementAnimator", new List<Animator> { Make<Animator>("Points") },
@@ -241,16 +241,19 @@ public class HighscoresTests : GameTest
     [Fact]
     public void ResettingAllBoardsRefreshesTheOpenList()
     {
-        Scene(T.MENU);
+        Scene(T.MENU, steam: false); // a scene without the Steamworks manager
         _hsm.SaveScoresInTheList(12.5f, 0f, T.SOLO, M.SURVIVAL, D.EASY);
         _hsm.SaveScoresInTheList(40, 0f, T.COOP, M.COLLECT, D.NEXUS);
         OpenScreen();
         Assert.Equal("1", Cell(0, "_positionText"));
+        _list.gameObject.SetActive(false); // closed and opened again
+        _list.gameObject.SetActive(true);
 
         _im.LaunchDefaultScreenHighscores();
         _im.ExecuteSetToDefaultFunction();
         Assert.Equal("", Shown());
         Assert.Equal(0f, _hsm.GetHighestScore(T.COOP, M.COLLECT, D.NEXUS));
+        Assert.Empty(Host.Exceptions);
     }
 
     [Fact]
