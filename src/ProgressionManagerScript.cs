@@ -182,8 +182,7 @@ public class ProgressionManagerScript : MonoBehaviour
 		// An absent or empty entry counts as no save.
 		if (!string.IsNullOrEmpty(tempString)) 
 		{
-			// Convert.FromBase64String throws on text that is not Base64. Bytes above 1 give null
-			// instead.
+			// Text that is not Base64, or bytes above 1, give null.
 			bool[] flags = DecodeFlags(tempString);
 
 			// The length check keeps ArrayToSceneLocks, which reads flags[0] to flags[17], in
@@ -637,12 +636,20 @@ public class ProgressionManagerScript : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Inverse of EncodeFlags. Any byte other than 0 or 1 rejects the whole string with null, and
-	/// the callers then fall back to all locked.
+	/// Inverse of EncodeFlags. Text that is not Base64, or any byte other than 0 or 1, rejects the
+	/// whole string with null, and the callers then fall back to all locked.
 	/// </summary>
 	private static bool[] DecodeFlags(string encoded)
 	{
-		byte[] bytes = System.Convert.FromBase64String(encoded);
+		byte[] bytes;
+		try
+		{
+			bytes = System.Convert.FromBase64String(encoded);
+		}
+		catch (System.FormatException)
+		{
+			return null;
+		}
 		bool[] flags = new bool[bytes.Length];
 
 		for (int i = 0; i < bytes.Length; i++)
