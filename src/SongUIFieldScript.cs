@@ -91,10 +91,17 @@ public class SongUIFieldScript : MonoBehaviour{
         _gameManager = GameManagerScript.Instance;
         _linkedToggleScript.ParentSongUIField = this;
         _linkedToggleScript.GameManager = _gameManager;
+    }
+
+    /// <summary>
+    /// The toggle's OnDisable removes the handler, so it is added again on each enable.
+    /// </summary>
+    void OnEnable()
+    {
         // From now on, every newly played song refreshes this row's play hint and toggle state.
         _gameManager.SoundManager.OnNewSongPlayed += _linkedToggleScript.CheckIfIsPlaying;
-        // Runs once at start so the row is correct before any song-change event arrives. The null
-        // song is never read.
+        // Runs on each enable so the row is correct before any song-change event arrives, songs
+        // played while it was disabled included. The null song is never read.
         _linkedToggleScript.CheckIfIsPlaying(null);
     }
 

@@ -65,7 +65,7 @@ public class SongUIToggleScript : MonoBehaviour, IPointerClickHandler{
 
     void OnDisable()
     {
-        // Removes the handler that the parent row's Awake added.
+        // Removes the handler that the parent row's OnEnable added.
         _gameManager.SoundManager.OnNewSongPlayed -= CheckIfIsPlaying;
     }
 }

@@ -172,6 +172,12 @@ public class MusicTests : GameTest
         Assert.Same(first, _back.navigation.selectOnDown);
         Assert.Same(last, _back.navigation.selectOnUp);
 
+        // Hidden and shown again, the rows still mark the song, one played while hidden too.
+        _panel.gameObject.SetActive(false);
+        _sound.PlaySpecificSong(1);
+        _panel.gameObject.SetActive(true);
+        Assert.True(Row(1).PlayHint.enabled);
+
         // A press on a row plays its song, even a disabled one; the playing row shows it.
         foreach (int pressed in new int[] { 1, 2 })
         {
