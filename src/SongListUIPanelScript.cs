@@ -141,7 +141,7 @@ public class SongListUIPanelScript : MonoBehaviour {
 
 			Selectable currentSelectable;
 			Navigation currentNav;
-			// Needs at least two rows: row 0 reads row i+1. Left and right always go to the back
+			// Down from a single row goes to the back button. Left and right always go to the back
 			// button.
 			for (int i = 0; i < _gameManager.InterfaceManager.GeneratedSongUIFields.Count; i++) {
 
@@ -151,7 +151,7 @@ public class SongListUIPanelScript : MonoBehaviour {
 
 				if (i == 0) {
 					currentNav.selectOnUp = _playlistBackButton;
-					currentNav.selectOnDown = _gameManager.InterfaceManager.GeneratedSongUIFields [i + 1].GetComponent<Selectable> ();
+					currentNav.selectOnDown = _gameManager.InterfaceManager.GeneratedSongUIFields.Count > 1 ? _gameManager.InterfaceManager.GeneratedSongUIFields [i + 1].GetComponent<Selectable> () : _playlistBackButton;
 					currentNav.selectOnLeft = _playlistBackButton;
 					currentNav.selectOnRight = _playlistBackButton;
 					currentSelectable.navigation = currentNav;
@@ -185,7 +185,9 @@ public class SongListUIPanelScript : MonoBehaviour {
 			if (masterGroupGridLayout != null && !Application.isPlaying) {
 				DestroyImmediate (masterGroupGridLayout);
 			} else if (masterGroupGridLayout != null && Application.isPlaying) {
-				Destroy (masterGroupGridLayout);
+				// At once, as a second grid layout cannot be added while the old one waits for
+				// the end of the frame.
+				DestroyImmediate (masterGroupGridLayout);
 			}
 			masterGroupGridLayout = gameObject.AddComponent<GridLayoutGroup> ();
 			// Cell height 100 must match the 100-unit step used by every scroll method below.
@@ -316,8 +318,8 @@ public class SongListUIPanelScript : MonoBehaviour {
 
 	public void CheckCurrentTop ()
 	{
-		// Rounds to the nearest row; an exact half goes down, so 2.5 gives 2 and 2.6 gives 3. No
-		// clamp: an ID below 0 or past the last row makes the index below throw.
+		// Rounds to the nearest row; an exact half goes down, so 2.5 gives 2 and 2.6 gives 3. A
+		// drag past the first or the last row gives that row.
 		float floatTopID = (_panelRectTransform.anchoredPosition.y - _panelYBasePosition) / 100f;
 		float topPosCeil = Mathf.Ceil (floatTopID);
 		float topPosFloor = Mathf.Floor (floatTopID);
@@ -327,6 +329,7 @@ public class SongListUIPanelScript : MonoBehaviour {
 		} else {
 			_currentTopFieldID = (int)topPosFloor;
 		}
+		_currentTopFieldID = Mathf.Clamp (_currentTopFieldID, 0, _gameManager.InterfaceManager.GeneratedSongUIFields.Count - 1);
 		StartCoroutine (ApplyNewAnchoredPosition (_currentTopFieldID * 100f));
 		_gameManager.InterfaceManager.SelectUIElement (_gameManager.InterfaceManager.GeneratedSongUIFields [_currentTopFieldID].gameObject);
 	}

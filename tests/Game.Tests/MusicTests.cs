@@ -278,6 +278,19 @@ public class MusicTests : GameTest
         Assert.Equal(300f, panel.anchoredPosition.y);
         _panel.GoToTheTop();
         Assert.Equal(0f, panel.anchoredPosition.y);
+
+        // Dragged past the first or the last row, the list picks that row.
+        foreach (int row in new int[] { 0, 9 })
+        {
+            panel.anchoredPosition = new Vector2(0f, row == 0 ? -250f : 1250f);
+            _panel.CheckCurrentTop();
+            Host.Frame();
+            Assert.Same(Row(row).gameObject, EventSystem.current.currentSelectedGameObject);
+        }
+
+        // Loaded again, the panel keeps one grid layout, as Unity allows no second one.
+        _panel.LoadAllSongsPanel();
+        Assert.Single(_panel.GetComponents<GridLayoutGroup>());
         Assert.Empty(Host.Exceptions);
     }
 
