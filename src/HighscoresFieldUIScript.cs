@@ -196,6 +196,7 @@ public class HighscoresFieldUIScript : MonoBehaviour
 			//If no mods for this run, turning off the indicator
 			else
 			{
+				bonusMalusText.color = Color.white;
 				DisplayModsButtonImage.SetActive(false);
 
 				//We need to disable the button as there's no mods to display
