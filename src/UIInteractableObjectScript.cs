@@ -26,6 +26,7 @@ public class UIInteractableObjectScript : MonoBehaviour {
 /// <summary>
 /// Ties one GameObject to an interface input, and says whether that input selects or clicks it.
 /// </summary>
+[Serializable]
 public class InteractableUIObject
 {
     public enum UIInputInteractionType

@@ -147,6 +147,22 @@ public class MenuTests : GameTest
     }
 
     [Fact]
+    public void AMenuObjectsInputTargetsAreCopiedWithIt()
+    {
+        // A copy's entries point at its own objects, as Unity's serializer copies them.
+        GameObject menu = new GameObject("Menu");
+        GameObject target = new GameObject("Target");
+        target.transform.SetParent(menu.transform);
+        InteractableUIObject entry = new InteractableUIObject();
+        entry.LinkedGO = target;
+        menu.AddComponent<UIInteractableObjectScript>().LinkedIUIOList = new List<InteractableUIObject> { entry };
+
+        GameObject copy = (GameObject)UnityEngine.Object.Instantiate(menu);
+        InteractableUIObject copied = copy.GetComponent<UIInteractableObjectScript>().LinkedIUIOList[0];
+        Assert.Same(copy.transform.GetChild(0).gameObject, copied.LinkedGO);
+    }
+
+    [Fact]
     public void KeysMoveTheSelectionAndPress()
     {
         NavScene()[1].interactable = false;
