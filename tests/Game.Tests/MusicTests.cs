@@ -174,6 +174,12 @@ public class MusicTests : GameTest
         Assert.Same(first, _back.navigation.selectOnDown);
         Assert.Same(last, _back.navigation.selectOnUp);
 
+        // Hidden and shown again, the rows still mark the song, one played while hidden too.
+        _panel.gameObject.SetActive(false);
+        _sound.PlaySpecificSong(1);
+        _panel.gameObject.SetActive(true);
+        Assert.True(Row(1).PlayHint.enabled);
+
         // A press on a row plays its song, even a disabled one; the playing row shows it.
         foreach (int pressed in new int[] { 1, 2 })
         {
@@ -274,6 +280,19 @@ public class MusicTests : GameTest
         Assert.Equal(300f, panel.anchoredPosition.y);
         _panel.GoToTheTop();
         Assert.Equal(0f, panel.anchoredPosition.y);
+
+        // Dragged past the first or the last row, the list picks that row.
+        foreach (int row in new int[] { 0, 9 })
+        {
+            panel.anchoredPosition = new Vector2(0f, row == 0 ? -250f : 1250f);
+            _panel.CheckCurrentTop();
+            Host.Frame();
+            Assert.Same(Row(row).gameObject, EventSystem.current.currentSelectedGameObject);
+        }
+
+        // Loaded again, the panel keeps one grid layout, as Unity allows no second one.
+        _panel.LoadAllSongsPanel();
+        Assert.Single(_panel.GetComponents<GridLayoutGroup>());
         Assert.Empty(Host.Exceptions);
     }
 
