@@ -975,15 +975,18 @@ public class X360GamePad
             // advance, and the motors keep the forces set above.
             yield return new WaitForSeconds(VData.Duration);
 
+            // Whether this vibration is still the current record, or a later one has replaced it.
+            bool isCurrent = CurrentVData.Equals(VData);
+
             // Another timed vibration is still in flight (counter above 1), so its forces are
             // re-applied instead of cutting the motors: the record saved before this call while
             // this one is current, else the later one now current. Example: a 1 s call at 0.3,
             // then a 0.2 s call at 0.8; when the 0.2 s ends the motors go back to 0.3.
-            if (PreviousVData.Mode == Vibration_Mode.SIMPLE && _currentVibrationCallQueue > 1 && CurrentVData.Equals(VData))
+            if (PreviousVData.Mode == Vibration_Mode.SIMPLE && _currentVibrationCallQueue > 1 && isCurrent)
             {
                 GamePad.SetVibration(Index, PreviousVData.ForceLeftRotor, PreviousVData.ForceRightRotor);
             }
-            else if ((CurrentVData.Mode == Vibration_Mode.CONTINUOUS && IsInContinuousVibration) || (CurrentVData.Mode == Vibration_Mode.SIMPLE && !CurrentVData.Equals(VData)))
+            else if ((CurrentVData.Mode == Vibration_Mode.CONTINUOUS && IsInContinuousVibration) || (CurrentVData.Mode == Vibration_Mode.SIMPLE && !isCurrent))
             {
                 GamePad.SetVibration(Index, CurrentVData.ForceLeftRotor, CurrentVData.ForceRightRotor);
             }
@@ -1000,7 +1003,7 @@ public class X360GamePad
             
             // Reset only while this vibration is the current record, so a continuous or later
             // timed one started meanwhile stays current for ResumeVibration.
-            if (CurrentVData.Equals(VData))
+            if (isCurrent)
                 CurrentVData = new VibrationData(-2f, 0f, 0f, Vibration_Mode.NONE);
         }
     }
