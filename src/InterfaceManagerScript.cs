@@ -961,8 +961,8 @@ public class InterfaceManagerScript : MonoBehaviour
         }
     }
     /// <summary>
-    /// Hidden button sequence: up, up, down, down, left, right, left, right, B, then one more
-    /// button whose raw enum value is compared with zero. Each step needs the exact button. Any
+    /// Hidden button sequence: up, up, down, down, left, right, left, right, B, then A. Each step
+    /// needs the exact button. Any
     /// other button resets the counter to 0 without counting as a new first step. For example, up,
     /// up, up leaves the counter at 0, and the next up restarts it at 1.
     /// </summary>
@@ -1048,7 +1048,7 @@ public class InterfaceManagerScript : MonoBehaviour
                 {
                     _konamiCode = 0;
                 }
-                else if (_konamiCode == 9 && (int)tempInput == 0)
+                else if (_konamiCode == 9 && tempInput == X360GamePad.XC_Buttons_Name.A)
                 {
                     Debug.Log("Konami Code !!! ");
                     // -1 stops either pad from matching again. The unlock and notification
@@ -1058,7 +1058,7 @@ public class InterfaceManagerScript : MonoBehaviour
                     _gameManager.ProgressionManager.UnlockAllScenes();
                     _gameManager.ProgressionManager.UnlockAllShips();
                 }
-                else if (_konamiCode == 9 && (int)tempInput != 0)
+                else if (_konamiCode == 9 && tempInput != X360GamePad.XC_Buttons_Name.A)
                 {
                     _konamiCode = 0;
                 }
@@ -1142,7 +1142,7 @@ public class InterfaceManagerScript : MonoBehaviour
                 {
                     _konamiCode = 0;
                 }
-                else if (_konamiCode == 9 && (int)tempInput == 0)
+                else if (_konamiCode == 9 && tempInput == X360GamePad.XC_Buttons_Name.A)
                 {
                     Debug.Log("Konami Code !!! ");
                     _konamiCode = -1;
@@ -1150,7 +1150,7 @@ public class InterfaceManagerScript : MonoBehaviour
                     _gameManager.ProgressionManager.UnlockAllScenes();
                     _gameManager.ProgressionManager.UnlockAllShips();
                 }
-                else if (_konamiCode == 9 && (int)tempInput != 0)
+                else if (_konamiCode == 9 && tempInput != X360GamePad.XC_Buttons_Name.A)
                 {
                     _konamiCode = 0;
                 }
