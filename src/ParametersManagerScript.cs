@@ -638,8 +638,7 @@ public class ParametersManagerScript : MonoBehaviour
 
     public void GetGraphicsQuality()
     {
-        int qualityLevel = QualitySettings.GetQualityLevel();
-        switch (qualityLevel)
+        switch (QualitySettings.GetQualityLevel())
         {
             case 0:
                 _currentGraphicsQuality = GraphicsQuality.LOW;
