@@ -107,9 +107,9 @@ public class KeyBindingManagerScript : MonoBehaviour
     string[] GetDefaultBinding(int BindingIndex)
     {
         if (BindingIndex == 1)
-            return new string[7] { "Up", "Down", "Left", "Right", "G", "J", "K" };
+            return new string[SLOTS_PER_BINDING] { "Up", "Down", "Left", "Right", "G", "J", "K" };
         else
-            return new string[7] { "Z", "S", "Q", "D", "G", "J", "K" };
+            return new string[SLOTS_PER_BINDING] { "Z", "S", "Q", "D", "G", "J", "K" };
     }
     #endregion
 
