@@ -693,9 +693,9 @@ public class GameManagerScript : Singleton<GameManagerScript>
         _interfaceManager.DisplayLoadScreen();
         StartCoroutine(DisplayLoadScreen(TargetScene));
     }
-    IEnumerator DisplayLoadScreen(string SceneIndex)
+    IEnumerator DisplayLoadScreen(string SceneName)
     {
-        AsyncOperation async = Application.LoadLevelAsync(SceneIndex);
+        AsyncOperation async = Application.LoadLevelAsync(SceneName);
         async.allowSceneActivation = false;
         Debug.Log("Level is Loading !");
 
