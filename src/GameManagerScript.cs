@@ -858,7 +858,7 @@ public class GameManagerScript : Singleton<GameManagerScript>
 
     private void InitializeNewSceneLoading()
     {
-        // This lock blocks further int loads and both reload entry points. The shown code clears
+        // This lock blocks further int loads and both reload entry points. This script clears
         // it only in Awake, so it stays set until the next scene's manager starts.
         _isLoadingScene = true;
         InterfaceManager.DisableMenuInteraction();
