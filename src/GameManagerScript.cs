@@ -693,9 +693,9 @@ public class GameManagerScript : Singleton<GameManagerScript>
         _interfaceManager.DisplayLoadScreen();
         StartCoroutine(DisplayLoadScreen(TargetScene));
     }
-    IEnumerator DisplayLoadScreen(string SceneIndex)
+    IEnumerator DisplayLoadScreen(string SceneName)
     {
-        AsyncOperation async = Application.LoadLevelAsync(SceneIndex);
+        AsyncOperation async = Application.LoadLevelAsync(SceneName);
         async.allowSceneActivation = false;
         Debug.Log("Level is Loading !");
 
@@ -858,7 +858,7 @@ public class GameManagerScript : Singleton<GameManagerScript>
 
     private void InitializeNewSceneLoading()
     {
-        // This lock blocks further int loads and both reload entry points. The shown code clears
+        // This lock blocks further int loads and both reload entry points. This script clears
         // it only in Awake, so it stays set until the next scene's manager starts.
         _isLoadingScene = true;
         InterfaceManager.DisableMenuInteraction();
