@@ -152,10 +152,6 @@ public class WorkShopScript : MonoBehaviour
 [Serializable]
 public class WorkShopStage
 {
-    /// <summary>
-    /// Drives the fade between two sets of skybox textures on one material through its "_Blend"
-    /// value.
-    /// </summary>
     public enum StageType { INVOKE, REMOVE };
 
     [SerializeField] public StageType Type;
