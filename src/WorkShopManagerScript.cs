@@ -170,7 +170,7 @@ public class WorkShopManagerScript : MonoBehaviour
 
 	/// <summary>
 	/// Weights are loaded first so the reset below applies to saved values. A segment with no
-	/// stages is always available. An ADD stage with Time 0 makes it available at once, an ADD with
+	/// stages is always available. An INVOKE stage with Time 0 makes it available at once, an INVOKE with
 	/// a positive Time after that many seconds, and a REMOVE drops it after Time.
 	/// </summary>
 	public void InitializeWS()
