@@ -962,9 +962,8 @@ public class InterfaceManagerScript : MonoBehaviour
     }
     /// <summary>
     /// Hidden button sequence: up, up, down, down, left, right, left, right, B, then A. Each step
-    /// needs the exact button. Any
-    /// other button resets the counter to 0 without counting as a new first step. For example, up,
-    /// up, up leaves the counter at 0, and the next up restarts it at 1.
+    /// needs the exact button. Any other button resets the counter to 0 without counting as a new
+    /// first step. For example, up, up, up leaves the counter at 0, and the next up restarts it at 1.
     /// </summary>
     private void CheckKonamiCode()
     {
