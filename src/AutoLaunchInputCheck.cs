@@ -268,12 +268,12 @@ public class AutoLaunchInputCheck : MonoBehaviour
     /// <summary>
     /// The string overload of LoadLevelAsync loads by scene name, not by build index.
     /// </summary>
-    public void ExecuteLoadSceneLevelAsync(string SceneIndex)
+    public void ExecuteLoadSceneLevelAsync(string SceneName)
     {
-        StartCoroutine(LoadSceneLevelAsync(SceneIndex));
+        StartCoroutine(LoadSceneLevelAsync(SceneName));
     }
 
-    IEnumerator LoadSceneLevelAsync(string SceneIndex)
+    IEnumerator LoadSceneLevelAsync(string SceneName)
     {
         _NexusSign.gameObject.SetActive(true);
         _NexusSign.SetTrigger("Show");
@@ -284,7 +284,7 @@ public class AutoLaunchInputCheck : MonoBehaviour
         Time.timeScale = 1;
         yield return new WaitForSeconds(1);
 
-        AsyncOperation async = Application.LoadLevelAsync(SceneIndex);
+        AsyncOperation async = Application.LoadLevelAsync(SceneName);
 
         async.allowSceneActivation = false;
 
