@@ -90,7 +90,7 @@ public class ProgressionManagerScript : MonoBehaviour
 	/// <summary>
 	/// Returns the stored flag, where true means still locked. A scene not listed returns false.
 	/// </summary>
-	public bool CheckIfSceneIsUnlocked(GameplayManagerScript.Scene_Name Scene)
+	public bool CheckIfSceneIsLocked(GameplayManagerScript.Scene_Name Scene)
 	{
 		switch (Scene)
 		{

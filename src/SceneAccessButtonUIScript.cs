@@ -67,7 +67,7 @@ public class SceneAccessButtonUIScript : MonoBehaviour
 	{
 		// Both branches set the text, the flag, the lock image, the animator controller and the
 		// listener state together, so the button never shows a mix of the two states.
-		if (!_gameManager.ProgressionManager.CheckIfSceneIsUnlocked (_sceneName)) {
+		if (!_gameManager.ProgressionManager.CheckIfSceneIsLocked (_sceneName)) {
 			SetBestTimeText ();
 
 			_isLocked = false;

@@ -178,7 +178,7 @@ public class RunTests : GameTest
         Assert.Equal(0, s.Gameplay.HighscoreIndex);
         s.GM.HighScoresManager.LoadHighScoresList(SOLO, SURVIVAL, GameplayManagerScript.Current_Game_Difficulty.EASY);
         Assert.Equal(time, s.GM.HighScoresManager.CurrentLoadedHighScoreList[0].Score);
-        Assert.False(s.GM.ProgressionManager.CheckIfSceneIsUnlocked(GameplayManagerScript.Scene_Name.SOLO_SURVIVAL_NORMAL));
+        Assert.False(s.GM.ProgressionManager.CheckIfSceneIsLocked(GameplayManagerScript.Scene_Name.SOLO_SURVIVAL_NORMAL));
         Assert.False(s.GM.ProgressionManager.ShipLocksInfoList[(int)ProgressionManagerScript.ShipLocks.PHANTOM]);
         Assert.Contains("ShowSceneUnlockNotification", s.NotificationPanel.Triggers);
         Assert.Contains("Show", s.RunEnd.Triggers);

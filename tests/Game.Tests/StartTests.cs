@@ -30,7 +30,7 @@ public class StartTests : GameTest
         GameManagerScript gameManager = GameManagerScript.Instance;
         Assert.Equal("Yes", SecurePlayerPrefs.GetString("IsFirstLaunch", "password"));
         foreach (GameplayManagerScript.Scene_Name scene in Enum.GetValues(typeof(GameplayManagerScript.Scene_Name)))
-            Assert.Equal(!scene.ToString().EndsWith("_EASY"), gameManager.ProgressionManager.CheckIfSceneIsUnlocked(scene));
+            Assert.Equal(!scene.ToString().EndsWith("_EASY"), gameManager.ProgressionManager.CheckIfSceneIsLocked(scene));
         Assert.Equal(new bool[] { true, true, true, true }, gameManager.ProgressionManager.ShipLocksInfoList);
         Assert.Equal(new string[] { "Up", "Down", "Left", "Right", "G", "J", "K" }, PlayerPrefsX.GetStringArray("KeyBindingKeyboardPlayer1"));
         foreach (string key in new string[] { "KeyBindingKeyboardPlayerSolo", "KeyBindingKeyboardPlayer2", "KeyBindingGamePadPlayerSolo", "KeyBindingGamePadPlayer1", "KeyBindingGamePadPlayer2" })
