@@ -68,7 +68,7 @@ public class OctahedronItemScript : MonoBehaviour {
 		}
 	}
 
-	public WorkShopScript CurrentWSIndex
+	public WorkShopScript CurrentWS
 	{
 		set 
 		{

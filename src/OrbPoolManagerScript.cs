@@ -72,7 +72,7 @@ public class OrbPoolManagerScript : MonoBehaviour
                 _orbItemList[i].Type = OrbPosition.Type;
                 _orbItemList[i].Colour = OrbPosition.Colour;
                 _orbItemList[i].gameObject.SetActive(true);
-                _orbItemList[i].CurrentWSIndex = WS;
+                _orbItemList[i].CurrentWS = WS;
                 // Called after Type and Colour are set so the visual matches this position.
                 _orbItemList[i].ChangeVisual();
                 _isOk = true;
@@ -92,7 +92,7 @@ public class OrbPoolManagerScript : MonoBehaviour
         {
             // Compares station references; orbs never displayed hold no station, so only a null WS
             // matches them.
-            if (_orbItemList[i].CurrentWSIndex == WS)
+            if (_orbItemList[i].CurrentWS == WS)
             {
                 _orbItemList[i].gameObject.SetActive(false);
             }
@@ -115,7 +115,7 @@ public class OrbPoolManagerScript : MonoBehaviour
         _orbItemList[_orbItemList.Count - 1].Colour = OrbPosition.Colour;
         _orbItemList[_orbItemList.Count - 1].OrbTransform.SetParent(transform);
         _orbItemList[_orbItemList.Count - 1].OrbTransform.localEulerAngles = new Vector3(0f, 0f, -45f);
-        _orbItemList[_orbItemList.Count - 1].CurrentWSIndex = WS;
+        _orbItemList[_orbItemList.Count - 1].CurrentWS = WS;
         _orbItemList[_orbItemList.Count - 1].GameManager = _gameManager;
         _orbItemList[_orbItemList.Count - 1].XCM = Xbox360ControllerManagerScript.Instance;
         // The number is the orb's list index, the same value DisableSpecificOrb takes.

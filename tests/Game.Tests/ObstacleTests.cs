@@ -15,7 +15,7 @@ public class ObstacleTests : GameTest
 
     private static List<OctahedronItemScript> OrbsOf(RunScene s, WorkShopScript ws)
     {
-        return s.Orbs.OrbItemList.FindAll(o => o.CurrentWSIndex == ws && o.gameObject.activeSelf);
+        return s.Orbs.OrbItemList.FindAll(o => o.CurrentWS == ws && o.gameObject.activeSelf);
     }
 
     // The points hints of the three coop ships (one, two, fused).
